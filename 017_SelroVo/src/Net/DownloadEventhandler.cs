@@ -1,0 +1,4 @@
+namespace SelroVo.Net
+{
+    public delegate void DownloadUnpackCompletedEventHandler(object sender, DownloadUnpackCompletedEventArgs e);
+}
