@@ -12,6 +12,8 @@ using SelroVo.Integrity;
 using SelroVo.Logging;
 using SelroVo.Models;
 using SelroVo.Net;
+using SelroVo.Registry;
+using Registry = SelroVo.Registry;
 
 namespace EvveMex;
 

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using SelroVo;
 using SelroVo.Controls;
+using SelroVo.Registry;
 
 namespace EvveMex;
 

@@ -258,7 +258,7 @@ namespace SelvoTor
             var n = lic.CustomerId;
             if(n == 13185 || n == 0)
             {
-                if(Functions.GetZenneliaCuSettingsInt(Constants.RegItemLicenceShowDemoMessage) != 0)
+                if(Functions.GetZenneliaCuSettingsInt(SelroVo.Constants.RegItemLicenceShowDemoMessage) != 0)
                 {
                 
                     var d = new DemoLicenceInfo();
@@ -494,10 +494,10 @@ namespace SelvoTor
             // every call.
             Patches.OnPatchCompleted -= PatchCheckComplete;
             // Only a successful patch run lets the background integrity check go ahead.
-            _patchesInstalled = e.PatchStatus == PatchCheckResult.Success;
+            _patchesInstalled = e.PatchStatus == PatchCheckResult.Okay;
 
             var message = string.Empty;
-            if (e.PatchStatus != PatchCheckResult.Success)
+            if (e.PatchStatus != PatchCheckResult.Okay)
                 message = e.Message;
 
             Functions.SetZenneliaCuManagement("PatchPending", message);
@@ -511,7 +511,7 @@ namespace SelvoTor
             MyGlobals.ReleaseCheckRunning = false;
 
             var message = string.Empty;
-            if (e.ReleaseStatus != ReleaseCheckStatus.Success)
+            if (e.ReleaseStatus != ReleaseCheckStatus.Ok)
                 message = e.Message;
 
             Functions.SetZenneliaCuManagement("ReleasePending", message);
@@ -525,7 +525,7 @@ namespace SelvoTor
             MyGlobals.FSNCheckRunning = false;
 
             var message = string.Empty;
-            if (e.FSNStatus != InstallationStatus.Success)
+            if (e.FSNStatus != InstallationStatus.Ok)
                 message = e.Message;
 
             Functions.SetZenneliaCuManagement("FSOPending", message);
@@ -544,7 +544,7 @@ namespace SelvoTor
 
         private static void LicenseCheckcompleted(object sender, LicenseCheckCompletedEventargs e)
         {
-            if (e.LicenseStatus == LicenceStatus.NoLicence)
+            if (e.LicenseStatus == LicenceStatus.SystemLicenseNotFound)
             {
                 if (!LicenseFunctions.InstallFromLocalLicenceServer())
                     LicenseFunctions.CheckStickForLicense();
@@ -612,7 +612,7 @@ namespace SelvoTor
             if (!checker.TryCheckValidityForActiveRelease(out var result))
                 return;
 
-            if (result.ValidityResult == ValidityResult.NotValid)
+            if (result.ValidityResult == ValidityResult.Invalid)
             {
                 var message = checker.GetInvalidIntegrityCheckMessage(result.InvalidityResults);
 
@@ -687,7 +687,7 @@ namespace SelvoTor
                     var message = string.Empty;
 
                     if (checker.TryCheckValidityForActiveRelease(out var result) 
-                         && result.ValidityResult == ValidityResult.NotValid)
+                         && result.ValidityResult == ValidityResult.Invalid)
                     {
                         valid = false;
                         message = checker.GetInvalidIntegrityCheckMessage(result.InvalidityResults);
@@ -744,7 +744,7 @@ namespace SelvoTor
                     case "/uninstallfrilo":
                         Commands.Execute(null,null, "-uninstallfrilo");
                         return true;
-                    case "/uninstallWithData":
+                    case "/uninstallwithdata":
                         return true;
                     case "/teamviewer":
                         Common.StartTeamViewerWithDialog();
