@@ -6,10 +6,11 @@ cd "$root"
 dotnet build Zennelia.slnx -nologo -v q || exit 1
 runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 export MONO_IOMAP=all
+out="${BuildRoot:-$root/}bin"
 bash stubs/start-servers.sh
-xvfb-run -a mono "$runner" bin/Zennelia.Tests.dll -parallel none -xml bin/test-results.xml
+xvfb-run -a mono "$runner" "$out/Zennelia.Tests.dll" -parallel none -xml "$out/test-results.xml"
 rc=$?
-python3 - bin/test-results.xml <<'PY'
+python3 - "$out/test-results.xml" <<'PY'
 import sys, xml.etree.ElementTree as ET
 a = ET.parse(sys.argv[1]).getroot().findall("assembly")
 p = sum(int(x.get("passed", 0)) for x in a); f = sum(int(x.get("failed", 0)) + int(x.get("errors", 0) or 0) for x in a)

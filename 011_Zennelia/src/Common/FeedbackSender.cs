@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using Zennelia.Common;
-using Zennelia.Common.Languages;
-using Zennelia.Environment;
 using Zennelia.Types.Programs.Enumerations;
 
 namespace Zennelia.Common

@@ -1,4 +1,3 @@
-using Zennelia.Common.Types;
 using System.Collections.Generic;
 using System.Linq;
 

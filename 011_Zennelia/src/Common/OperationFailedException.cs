@@ -1,0 +1,11 @@
+using System;
+
+namespace Zennelia.Common
+{
+    public class OperationFailedException : Exception
+    {
+        public OperationFailedException(string message) : base(message)
+        {
+        }
+    }
+}

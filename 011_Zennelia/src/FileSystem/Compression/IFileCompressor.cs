@@ -1,0 +1,7 @@
+namespace Zennelia.FileSystem.Compression
+{
+    public interface IFileCompressor
+    {
+        void CreateArchive(string sourcePath, string destinationPath);
+    }
+}
