@@ -111,13 +111,13 @@ namespace Zennelia.Licensing.Dialogs
                 // When the result is Blocked, only this web block is shown and the other checks
                 // are skipped.
                 var details = _details.Where(c => c.LicenceType == LicenceType.WebMultiLicence).ToList();
-                txtErrorMessage.Inlines.Add(new Run(Zennelia.Licensing.Dialogs.Properties.Resources.WebLicenceCheck + Environment.NewLine) {FontWeight = FontWeights.SemiBold});
+                txtErrorMessage.Inlines.Add(new Run(Zennelia.Licensing.Dialogs.Properties.Resources.WebLicenceCheck + System.Environment.NewLine) {FontWeight = FontWeights.SemiBold});
                 var cnt2 = 0;
                 foreach (var detail in details)
                 {
                     // cnt2 is always below details.Count inside the loop, so every web message,
                     // including the last, ends with a line break.
-                    txtErrorMessage.Inlines.Add(new Run(detail.Message + ((details.Count > 0 && cnt2 < details.Count ? Environment.NewLine : ""))){ToolTip = detail.ToolTip});
+                    txtErrorMessage.Inlines.Add(new Run(detail.Message + ((details.Count > 0 && cnt2 < details.Count ? System.Environment.NewLine : ""))){ToolTip = detail.ToolTip});
                     cnt2++;
                 }
                 //Nur Webmeldung (nicht überschreitung der Lizenzanzahl anzeigen, immer synchronsiation noch einmal durchgeführt wird
@@ -127,7 +127,7 @@ namespace Zennelia.Licensing.Dialogs
                 // The blank line between the web block and the other checks is added only when
                 // other checks follow.
                 if (licences.Count > 0)
-                    txtErrorMessage.Inlines.Add(Environment.NewLine + Environment.NewLine);
+                    txtErrorMessage.Inlines.Add(System.Environment.NewLine + System.Environment.NewLine);
             }
 
             //Standalone und MU Meldungen trotzdem anzeigen, falls Lizenzanzahl überschritten wurde
@@ -153,7 +153,7 @@ namespace Zennelia.Licensing.Dialogs
                 }
 
                 txtErrorMessage.Inlines.Add(
-                    new Run(type + Environment.NewLine)
+                    new Run(type + System.Environment.NewLine)
                         {FontWeight = FontWeights.SemiBold});
 
                 txtErrorMessage.Inlines.Add(
@@ -163,7 +163,7 @@ namespace Zennelia.Licensing.Dialogs
                     });
 
                 if (cnt < licences.Count)
-                    txtErrorMessage.Inlines.Add(Environment.NewLine + Environment.NewLine);
+                    txtErrorMessage.Inlines.Add(System.Environment.NewLine + System.Environment.NewLine);
             }
 
             #endregion

@@ -1,4 +1,4 @@
-namespace Zennelia.Licensing.Dialogs
+namespace Zennelia.Licensing
 {
     public enum LicenceType
     {
@@ -8,6 +8,7 @@ namespace Zennelia.Licensing.Dialogs
         Dongle,
         WebMultiLicence,
         LocalNetwork,
+        Local,
         /// <summary>
         /// Unlock and Activation are fixed at 100 and 101, apart from the sequential types.
         /// </summary>

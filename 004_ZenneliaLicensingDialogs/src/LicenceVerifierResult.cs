@@ -1,4 +1,4 @@
-namespace Zennelia.Licensing.Dialogs
+namespace Zennelia.Licensing
 {
     public enum LicenceVerifierResult
     {
@@ -18,6 +18,9 @@ namespace Zennelia.Licensing.Dialogs
 
         ServerNotReachable = 200,
 
-        WorkplaceCountExceeded = 1000
+        WorkplaceCountExceeded = 1000,
+
+        Version10 = 2000,
+        Version114 = 2001
     }
 }

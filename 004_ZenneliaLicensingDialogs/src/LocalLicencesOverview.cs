@@ -94,7 +94,7 @@ namespace Zennelia.Licensing.Dialogs
                 if (Connection.GetLocalNetworkClient() == null)
                 {
                     MessageBox.Show(Properties.Resources.LocalNetworkServerNotavailable);
-                    Environment.Exit(1);
+                    System.Environment.Exit(1);
                 }
                 else if (Connection.GetLocalNetworkClient().State != System.ServiceModel.CommunicationState.Opened)
                 {
@@ -104,14 +104,14 @@ namespace Zennelia.Licensing.Dialogs
                     if (Connection.GetLocalNetworkClient() == null)
                     {
                         MessageBox.Show(Properties.Resources.LocalNetworkServerNotavailable);
-                        Environment.Exit(1);
+                        System.Environment.Exit(1);
                     }
                 }
             }
             catch (Exception e)
             {
                 MessageBox.Show(e.ToString());
-                Environment.Exit(1);
+                System.Environment.Exit(1);
             }
         }
 

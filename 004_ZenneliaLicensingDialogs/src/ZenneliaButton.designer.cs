@@ -7,7 +7,7 @@ namespace Zennelia.Licensing.Dialogs
   /// <summary>
   /// Benutzerdefinierten Button
   /// </summary>
-  public sealed class ZenneliaButton : Button
+  public class ZenneliaButton : Button
   {
     #region static fields
 

@@ -154,7 +154,7 @@ namespace JALDERO.DB.Interface
         }
 
         /// <summary>
-        /// The Connections entry from a /c ini file wins; otherwise Connections.xml in the user
+        /// The Connections entry from a /c ini file wins; otherwise Connections.XML in the user
         /// folder is used.
         /// </summary>
         public static string ConnectionsPath()
@@ -162,7 +162,7 @@ namespace JALDERO.DB.Interface
             CheckIniFile();
 
             if (string.IsNullOrEmpty(_mConnectionspath))
-                return Path.Combine(Zennelia.Environment.UserPathCU, "Connections.xml");
+                return Path.Combine(Zennelia.Environment.UserPathCU, "Connections.XML");
 
             return _mConnectionspath;
         }

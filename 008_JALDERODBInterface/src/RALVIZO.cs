@@ -13,9 +13,6 @@ namespace JALDERO.DB.Interface
 		public string Name { get; set; }
 		public SqlDbType Type { get; set; }
 	}
-   
-	public delegate void Progress(int step);
-	public delegate void ProgressMax(int maxStep);
 
 	public abstract class RalvizoProvider
 	{
@@ -654,7 +651,7 @@ namespace JALDERO.DB.Interface
 					var myFilter = new TypeFilter(MyInterfaceFilter);
 					foreach (Type theType in typs)
 					{
-						if (theType.FindInterfaces(myFilter, "FL.DB.Interface.IRalvizoProvider").Length > 0)
+						if (theType.FindInterfaces(myFilter, "JALDERO.DB.Interface.IRalvizoProvider").Length > 0)
 						{
 							DbProvider = GiveProvider(theType, name, server, user, pw, useAlias, port, pooling);
 						}
@@ -691,7 +688,7 @@ namespace JALDERO.DB.Interface
 
 				foreach (Type theType in typs)
 				{
-					if (theType.FindInterfaces(myFilter, "FL.DB.Interface.IRalvizoProvider").Length > 0)
+					if (theType.FindInterfaces(myFilter, "JALDERO.DB.Interface.IRalvizoProvider").Length > 0)
 					{
 						try
 						{

@@ -18,11 +18,16 @@ namespace Zennelia
         private const int MasterKey = 20000;
 
         private readonly LicenseData _licence = new LicenseData();
+        private readonly int _prgKey;
+        private readonly Lazy<bool> _isDemo;
+        private string _errorMessage;
 
         public static string DemoFilesPath => Path.Combine(Path.GetDirectoryName(LicenseData.SystemLicenseFile), "Demo");
 
         public LicenseChecker(int prgKey, int year, int version)
         {
+            _prgKey = prgKey;
+            _isDemo = new Lazy<bool>(GetIsDemo);
             try
             {
                 _licence.ReadFromCrypted(LicenseData.SystemLicenseFile);
@@ -30,50 +35,10 @@ namespace Zennelia
             catch (Exception ex)
             {
                 _licence = new LicenseData();
-                LicenseMessage = ex is FileNotFoundException || ex is DirectoryNotFoundException ? Resources.MSG_LicenseNotFound : Resources.MSG_LicenseReadError;
+                _errorMessage = ex is FileNotFoundException || ex is DirectoryNotFoundException ? Resources.MSG_LicenseNotFound : Resources.MSG_LicenseReadError;
                 return;
             }
-
             IsLicensed = _licence.GetLicenses().Any(c => c.Key == prgKey && IsVersionCovered(c.Version, year, version));
-            if (IsLicensed)
-            {
-                LicenseMessage = "";
-                return;
-            }
-            if (!_licence.IsDemo)
-            {
-                LicenseMessage = Resources.MSG_LicenseNotValid;
-                return;
-            }
-
-            // A demo licence starts the program's demo at its first check.
-            var demoKey = "P" + prgKey;
-            try
-            {
-                if (!HasDemoStart(demoKey))
-                {
-                    WriteDemoStart(demoKey, DateTime.Now);
-                }
-            }
-            catch (OperationFailedException ex)
-            {
-                LicenseMessage = ex.Message;
-                return;
-            }
-            var remaining = GetRemainingDemoTime(demoKey);
-            IsDemo = remaining > TimeSpan.Zero;
-            if (!IsDemo)
-            {
-                LicenseMessage = string.Format(Resources.MSG_DemoLicenseExpired, ProgramList.Instance[prgKey]?.Name ?? prgKey.ToString());
-            }
-            else if (remaining.TotalDays >= 1)
-            {
-                LicenseMessage = string.Format(Resources.MSG_PrgDemoDays, (int)remaining.TotalDays);
-            }
-            else
-            {
-                LicenseMessage = string.Format(Resources.MSG_PrgDemoHours, (int)remaining.TotalHours);
-            }
         }
 
         /// <summary>
@@ -82,11 +47,36 @@ namespace Zennelia
         public bool IsLicensed { get; }
 
         /// <summary>
-        /// Not licensed, but a demo licence whose month for this program has not run out.
+        /// Not licensed, but a demo licence whose month for this program has not run out; the
+        /// month starts at the first question.
         /// </summary>
-        public bool IsDemo { get; }
+        public bool IsDemo => _isDemo.Value;
 
-        public string LicenseMessage { get; }
+        public string LicenseMessage
+        {
+            get
+            {
+                if (IsLicensed)
+                {
+                    return "";
+                }
+                var isDemo = IsDemo;
+                if (_errorMessage != null)
+                {
+                    return _errorMessage;
+                }
+                if (!_licence.IsDemo)
+                {
+                    return Resources.MSG_LicenseNotValid;
+                }
+                if (!isDemo)
+                {
+                    return string.Format(Resources.MSG_DemoLicenseExpired, ProgramList.Instance[_prgKey]?.Name ?? _prgKey.ToString());
+                }
+                var remaining = GetRemainingDemoTime(_prgKey);
+                return remaining.TotalDays >= 1 ? string.Format(Resources.MSG_PrgDemoDays, (int)remaining.TotalDays) : string.Format(Resources.MSG_PrgDemoHours, (int)remaining.TotalHours);
+            }
+        }
 
         public bool HasZenneliaMasterKey => HasLicenseKey(MasterKey);
 
@@ -97,7 +87,7 @@ namespace Zennelia
 
         public bool IsDemoStateActive(int featureKey)
         {
-            return HasDemoStart(featureKey.ToString());
+            return File.Exists(GetDemoFile(featureKey));
         }
 
         public bool CanExtensionAsDemo(int featureKey)
@@ -112,18 +102,53 @@ namespace Zennelia
         {
             if (!IsDemoStateActive(featureKey))
             {
-                WriteDemoStart(featureKey.ToString(), DateTime.Now);
+                WriteDemoStart(featureKey, DateTime.Now);
             }
         }
 
         public void SetDemoExpired(int featureKey)
         {
-            WriteDemoStart(featureKey.ToString(), DateTime.MinValue);
+            WriteDemoStart(featureKey, DateTime.MinValue);
         }
 
+        /// <summary>
+        /// Time left of the demo, at most one month; zero when not started or unreadable.
+        /// </summary>
         public TimeSpan GetRemainingDemoTime(int featureKey)
         {
-            return GetRemainingDemoTime(featureKey.ToString());
+            try
+            {
+                long ticks;
+                using (var encrypter = new Encrypter())
+                {
+                    ticks = long.Parse(encrypter.Decrypt(File.ReadAllText(GetDemoFile(featureKey))));
+                }
+                var length = TimeSpan.FromDays(DemoDays);
+                var remaining = new DateTime(ticks) + length - DateTime.Now;
+                return remaining < TimeSpan.Zero ? TimeSpan.Zero : (remaining > length ? length : remaining);
+            }
+            catch (Exception)
+            {
+                return TimeSpan.Zero;
+            }
+        }
+
+        private bool GetIsDemo()
+        {
+            if (IsLicensed || !_licence.IsDemo)
+            {
+                return false;
+            }
+            try
+            {
+                UseExtensionAsDemo(_prgKey);
+            }
+            catch (OperationFailedException ex)
+            {
+                _errorMessage = ex.Message;
+                return false;
+            }
+            return CanExtensionAsDemo(_prgKey);
         }
 
         private static bool IsVersionCovered(string licensedVersion, int year, int version)
@@ -139,46 +164,19 @@ namespace Zennelia
             }
         }
 
-        private static string GetDemoFile(string demoKey)
+        private static string GetDemoFile(int key)
         {
-            return Path.Combine(DemoFilesPath, demoKey + ".demo");
+            return Path.Combine(DemoFilesPath, key + ".demo");
         }
 
-        private static bool HasDemoStart(string demoKey)
-        {
-            return File.Exists(GetDemoFile(demoKey));
-        }
-
-        /// <summary>
-        /// Time left of the demo, at most one month; zero when not started or unreadable.
-        /// </summary>
-        private static TimeSpan GetRemainingDemoTime(string demoKey)
-        {
-            try
-            {
-                long ticks;
-                using (var encrypter = new Encrypter())
-                {
-                    ticks = long.Parse(encrypter.Decrypt(File.ReadAllText(GetDemoFile(demoKey))));
-                }
-                var length = TimeSpan.FromDays(DemoDays);
-                var remaining = new DateTime(ticks) + length - DateTime.Now;
-                return remaining < TimeSpan.Zero ? TimeSpan.Zero : (remaining > length ? length : remaining);
-            }
-            catch (Exception)
-            {
-                return TimeSpan.Zero;
-            }
-        }
-
-        private static void WriteDemoStart(string demoKey, DateTime start)
+        private static void WriteDemoStart(int key, DateTime start)
         {
             try
             {
                 Directory.CreateDirectory(DemoFilesPath);
                 using (var encrypter = new Encrypter())
                 {
-                    File.WriteAllText(GetDemoFile(demoKey), encrypter.Encrypt(start.Ticks.ToString()));
+                    File.WriteAllText(GetDemoFile(key), encrypter.Encrypt(start.Ticks.ToString()));
                 }
             }
             catch (Exception ex)

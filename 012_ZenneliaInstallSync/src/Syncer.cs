@@ -13,7 +13,7 @@ namespace Zennelia.InstallSync
     public class Syncer
     {
         public const string KeySoftware = @"Software";
-        public const string KeyZennelia = @"Software\Northwind Structures";
+        public const string KeyZennelia = @"Software\Valsatec + Beldevan GmbH";
 
         public const string KeyZenneliaGlobals = KeyZennelia + @"\Globals";
 

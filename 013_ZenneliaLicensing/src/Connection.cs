@@ -236,13 +236,13 @@ namespace Zennelia.Licensing
             try
             {
                 // No file means the built-in default list is used.
-                if (!File.Exists(Environment.GetLicenceServerFile()))
+                if (!File.Exists(Zennelia.Environment.GetLicenceServerFile()))
                 {
                     Servers = ServersDefault;
                     return;
                 }
 
-                var data = File.ReadAllLines(Environment.GetLicenceServerFile());
+                var data = File.ReadAllLines(Zennelia.Environment.GetLicenceServerFile());
                 // A file with fewer than two lines is treated as having no list. A single enabled
                 // line still falls back to the default.
                 if (data.Length < 2)

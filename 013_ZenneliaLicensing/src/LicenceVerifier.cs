@@ -562,12 +562,12 @@ namespace Zennelia.Licensing
             // lists neither for it.
             if (keys.Any(c => licData.IsSingleLicensed(c)) || keys.Contains(FccProgramkey))
             {
-                licenceCheckers.Add(new Single());
+                licenceCheckers.Add(new Licence.Single());
             }
 
             if (keys.Any(c => licData.IsDongleLicensed(c)) || keys.Contains(FccProgramkey))
             {
-                licenceCheckers.Add(new Dongle());
+                licenceCheckers.Add(new Licence.Dongle());
                 // Each call that includes a dongle creates a new detector and overwrites the
                 // field, so only the latest one is disposed in Dispose.
                 _driveDetector = new DriveDetector();

@@ -56,7 +56,7 @@ namespace Zennelia.Licensing
         /// <param name="result">The result.</param>
         /// <param name="licenceType">Type of the licence.</param>
         /// <param name="details">The details.</param>
-        internal ResultDetails(string message, string toolTip, LicenceVerifierResult result, LicenceType licenceType, Result details)
+        internal ResultDetails(string message, string toolTip, LicenceVerifierResult result, LicenceType licenceType, Result details = null)
         {
             // Values are stored as given, with no checks. Null message, tooltip or details are
             // accepted.

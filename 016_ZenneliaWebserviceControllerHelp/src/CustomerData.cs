@@ -8,7 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Management;
 using System.Xml.Linq;
-using Environment = Zennelia.Common.Environment;
+using Environment = Zennelia.Environment;
 using Registry = Zennelia.Common.Registry;
 
 namespace Zennelia.Webservice.Controller.Helper

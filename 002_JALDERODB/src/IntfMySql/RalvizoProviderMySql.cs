@@ -192,6 +192,31 @@ namespace JALDERO.DB.IntfMySql
             return FindTableRowToId(tableName, id.ToString(CultureInfo.InvariantCulture), key, "*");
         }
 
+        public DataRow FindTableRowToIndex(DataTable table, int index)
+        {
+            using (var conn = NewConnection())
+            {
+                try
+                {
+                    conn.Open();
+                    var dt = new DataTable {Locale = CultureInfo.InvariantCulture};
+                    var cmds = "SELECT * FROM " + table.TableName;
+                    Trace(cmds);
+                    using (var da = new MySqlDataAdapter(cmds, conn as MySqlConnection))
+                    {
+                        da.Fill(dt);
+                    }
+                    if (dt.Rows.Count > 0 && index < dt.Rows.Count)
+                        return dt.Rows[index];
+                }
+                catch (Exception ex)
+                {
+                    throw new FLInterfaceException(ex.ToString());
+                }
+            }
+            return null;
+        }
+
         public void UpdateTableRows(DataTable table, DataRow row, string cond)
         {
             var req = "UPDATE " + table.TableName + " SET ";

@@ -641,8 +641,6 @@ namespace JALDERO.DB.IntfFirebird4
 		{
 			try
 			{
-                CheckVersion();
-
 				var server = ServerName.ToUpperInvariant();
 				Trace("check, if Database exists  on : <"+server+">");
 
@@ -678,6 +676,8 @@ namespace JALDERO.DB.IntfFirebird4
                         FbConnection.CreateDatabase(ConnectionString, 8192, true, false);
                     }
 				}
+				// The engine version is read from the database, so only once it exists.
+				CheckVersion();
 			}
 			catch (Exception ex)
 			{
@@ -831,10 +831,10 @@ namespace JALDERO.DB.IntfFirebird4
 		{
 			return new FbDataAdapter
 			{
-				SelectCommand = selCmd,
-				InsertCommand = insCmd,
-				UpdateCommand = updCmd,
-				DeleteCommand = delCmd
+				SelectCommand = selCmd as FbCommand,
+				InsertCommand = insCmd as FbCommand,
+				UpdateCommand = updCmd as FbCommand,
+				DeleteCommand = delCmd as FbCommand
 			};
 		}
 

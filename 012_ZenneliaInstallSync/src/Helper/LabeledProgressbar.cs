@@ -17,6 +17,13 @@ namespace Zennelia.InstallSync.Helper
 
         protected override void OnPaint(PaintEventArgs e)
         {
+            // Mono calls OnPaint without UserPaint as well; there the default painting stays.
+            if (!GetStyle(ControlStyles.UserPaint))
+            {
+                base.OnPaint(e);
+                return;
+            }
+
             Rectangle backgroundRectangle = ClientRectangle;
             Graphics graphics = e.Graphics;
 

@@ -9,7 +9,7 @@ namespace Zennelia.InstallSync.Helper
   public static class Registry
   {
 
-    private static string KeyZennelia = @"SOFTWARE\Example Structural Software";
+    private static string KeyZennelia = @"Software\Valsatec + Beldevan GmbH";
     private static readonly string KeySettings = KeyZennelia + @"\Globals\Settings";
 
     public const string DownloadProxy = "DownloadProxy";
@@ -18,7 +18,7 @@ namespace Zennelia.InstallSync.Helper
     public const string NoSystemProxyCheck = "NoSystemProxyCheck";
     public const string DownloadProxyPwCoded = "DownloadProxyPWCoded";
 
-    private const string InstallZenneliaName = "Example Structural Software";
+    private const string InstallZenneliaName = "Valsatec + Beldevan GmbH";
 
     /// <summary>
     /// gets proxy registry data - first check the given registry, then the 32bit local machine registry 

@@ -24,5 +24,14 @@ namespace Zennelia.InstallSync.Properties {
                 this["SyncDir"] = value;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://release.zennelia.example/Release/Zennelia_German/")]
+        public string BaseUrl {
+            get {
+                return ((string)(this["BaseUrl"]));
+            }
+        }
     }
 }

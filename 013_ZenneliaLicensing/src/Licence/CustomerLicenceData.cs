@@ -12,7 +12,7 @@ namespace Zennelia.Licensing.Licence {
             CustomerNumber = customerNumber;
             HashIdentifier = hashIdentifier;
             PrgKey = prgKey;
-            WindowsUser = Environment.UserName;
+            WindowsUser = System.Environment.UserName;
             // A null list becomes an empty one. A passed list is kept as is, so the caller's later
             // edits show here.
             if (licenceOptions == null)
@@ -20,7 +20,7 @@ namespace Zennelia.Licensing.Licence {
             else
                 LicenceOptions = licenceOptions;
 
-            ComputerName = Environment.MachineName;
+            ComputerName = System.Environment.MachineName;
         }
 
         internal int CustomerNumber { get; }

@@ -30,7 +30,7 @@ namespace Zennelia.Licensing.Licence
         /// </summary>
         internal LicenceReaderWriter()
         {
-            _licenceData = Tools.GetLicenseData(true);
+            _licenceData = Zennelia.Licensing.Common.Tools.GetLicenseData(true);
             ReadCustomerLicense();
         }
         #endregion

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FL.Tools;
 using Zennelia.Licensing.Common;
 using Zennelia.Licensing.Licence.Data;
 using Zennelia.Licensing.ServiceReference;

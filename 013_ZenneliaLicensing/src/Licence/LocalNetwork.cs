@@ -7,6 +7,7 @@ using Zennelia.Licensing.Licence.Data;
 using Zennelia.Licensing.Licence.Helper.IO;
 using Zennelia.Licensing.Properties;
 using Zennelia.Security;
+using Zennelia.Webservice.Client.Helper;
 using Result = Zennelia.Licensing.Common.LocalNetworkServiceReference.Result;
 using Tools = Zennelia.Licensing.Helper.Tools;
 
@@ -43,14 +44,14 @@ namespace Zennelia.Licensing.Licence
         {
             try
             {
-                var client = Connection.GetLocalNetworkClient("");
+                var client = Common.Connection.GetLocalNetworkClient("");
                 if (client != null)
                 {
                     var result = client.LicenceAvailable(new LicenceData
                     {
                         PrgKey = prgKey,
                         HashIdentifier = GetHashIdentifier(),
-                        MachineName = Environment.MachineName + "/" + Environment.UserName,
+                        MachineName = System.Environment.MachineName + "/" + System.Environment.UserName,
                         ProgramName = Tools.GetProgramNameByProgramKey(prgKey)
                     });
 
@@ -215,7 +216,7 @@ namespace Zennelia.Licensing.Licence
                     return;
                 }
 
-                LocalLicenceBackendServiceClient client = Connection.GetLocalNetworkClient("");
+                LocalLicenceBackendServiceClient client = Common.Connection.GetLocalNetworkClient("");
                 if (client != null)
                 {
                     // Server prevents Release, Insert and Update Activities for FC-Compair

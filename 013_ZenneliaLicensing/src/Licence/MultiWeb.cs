@@ -3,6 +3,7 @@ using Zennelia.Licensing.Helper;
 using Zennelia.Licensing.Licence.Data;
 using Zennelia.Licensing.Properties;
 using Zennelia.Security;
+using Zennelia.Webservice.Client.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -159,7 +160,7 @@ namespace Zennelia.Licensing.Licence
 
                             if (!string.IsNullOrEmpty(systemProxyMessage))
                             {
-                                description += Environment.NewLine + Environment.NewLine + systemProxyMessage;
+                                description += System.Environment.NewLine + System.Environment.NewLine + systemProxyMessage;
                             }
 
                             return new ResultDetails(description, string.Format(Resources.WebLicenceTemprorailyAvailableTooltip, Convert.ToInt32(daysPassed)), LicenceVerifierResult.AvailableTemporarily, LicenceType.WebMultiLicence, resultData.Details);
@@ -174,7 +175,7 @@ namespace Zennelia.Licensing.Licence
 
                         if (!string.IsNullOrEmpty(systemProxyMessage))
                         {
-                            description += Environment.NewLine + Environment.NewLine + systemProxyMessage;
+                            description += System.Environment.NewLine + System.Environment.NewLine + systemProxyMessage;
                         }
 
                         return new ResultDetails(description, string.Format(Resources.WebLicenceTemprorailyAvailableTooltip, Convert.ToInt32(daysPassed)), LicenceVerifierResult.NotAvailable, LicenceType.WebMultiLicence, resultData.Details);

@@ -2,6 +2,7 @@ using Zennelia.Licensing.Common;
 using Zennelia.Licensing.Helper;
 using Zennelia.Licensing.Licence.Data;
 using Zennelia.Security;
+using Zennelia.Webservice.Client.Helper;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -203,4 +203,332 @@ namespace Zennelia.Licensing.ServiceReference {
         [System.Runtime.Serialization.EnumMemberAttribute()]
         WebMultiLicence = 4,
     }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="Result", Namespace="http://schemas.datacontract.org/2004/07/Zennelia.Licensing.BackendService")]
+    [System.SerializableAttribute()]
+    internal class Result : object, System.Runtime.Serialization.IExtensibleDataObject, System.ComponentModel.INotifyPropertyChanged {
+        [System.NonSerializedAttribute()]
+        private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private int AvailableLicencesForProgramField;
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private LicenceCheckResult CheckResultField;
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private System.Collections.Generic.List<string> ReservedDongleAndSingleLicencesField;
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private System.Collections.Generic.List<string> ReservedWeblicencesField;
+        
+        [global::System.ComponentModel.BrowsableAttribute(false)]
+        public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
+            get {
+                return this.extensionDataField;
+            }
+            set {
+                this.extensionDataField = value;
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        internal int AvailableLicencesForProgram {
+            get {
+                return this.AvailableLicencesForProgramField;
+            }
+            set {
+                if ((this.AvailableLicencesForProgramField.Equals(value) != true)) {
+                    this.AvailableLicencesForProgramField = value;
+                    this.RaisePropertyChanged("AvailableLicencesForProgram");
+                }
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        internal LicenceCheckResult CheckResult {
+            get {
+                return this.CheckResultField;
+            }
+            set {
+                if ((this.CheckResultField.Equals(value) != true)) {
+                    this.CheckResultField = value;
+                    this.RaisePropertyChanged("CheckResult");
+                }
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        internal System.Collections.Generic.List<string> ReservedDongleAndSingleLicences {
+            get {
+                return this.ReservedDongleAndSingleLicencesField;
+            }
+            set {
+                if ((object.ReferenceEquals(this.ReservedDongleAndSingleLicencesField, value) != true)) {
+                    this.ReservedDongleAndSingleLicencesField = value;
+                    this.RaisePropertyChanged("ReservedDongleAndSingleLicences");
+                }
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        internal System.Collections.Generic.List<string> ReservedWeblicences {
+            get {
+                return this.ReservedWeblicencesField;
+            }
+            set {
+                if ((object.ReferenceEquals(this.ReservedWeblicencesField, value) != true)) {
+                    this.ReservedWeblicencesField = value;
+                    this.RaisePropertyChanged("ReservedWeblicences");
+                }
+            }
+        }
+        
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        
+        protected void RaisePropertyChanged(string propertyName) {
+            System.ComponentModel.PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null)) {
+                propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="CustomerLicenceData", Namespace="http://schemas.datacontract.org/2004/07/Zennelia.Licensing.BackendService")]
+    [System.SerializableAttribute()]
+    internal class CustomerLicenceData : object, System.Runtime.Serialization.IExtensibleDataObject, System.ComponentModel.INotifyPropertyChanged {
+        [System.NonSerializedAttribute()]
+        private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string ComputerNameField;
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private int CustomerNumberField;
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string HashIdentifierField;
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private System.Collections.Generic.List<int> LicenceOptionsField;
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private int PrgKeyField;
+        
+        [System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string WindowsUserField;
+        
+        [global::System.ComponentModel.BrowsableAttribute(false)]
+        public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
+            get {
+                return this.extensionDataField;
+            }
+            set {
+                this.extensionDataField = value;
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        internal string ComputerName {
+            get {
+                return this.ComputerNameField;
+            }
+            set {
+                if ((object.ReferenceEquals(this.ComputerNameField, value) != true)) {
+                    this.ComputerNameField = value;
+                    this.RaisePropertyChanged("ComputerName");
+                }
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        internal int CustomerNumber {
+            get {
+                return this.CustomerNumberField;
+            }
+            set {
+                if ((this.CustomerNumberField.Equals(value) != true)) {
+                    this.CustomerNumberField = value;
+                    this.RaisePropertyChanged("CustomerNumber");
+                }
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        internal string HashIdentifier {
+            get {
+                return this.HashIdentifierField;
+            }
+            set {
+                if ((object.ReferenceEquals(this.HashIdentifierField, value) != true)) {
+                    this.HashIdentifierField = value;
+                    this.RaisePropertyChanged("HashIdentifier");
+                }
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        internal System.Collections.Generic.List<int> LicenceOptions {
+            get {
+                return this.LicenceOptionsField;
+            }
+            set {
+                if ((object.ReferenceEquals(this.LicenceOptionsField, value) != true)) {
+                    this.LicenceOptionsField = value;
+                    this.RaisePropertyChanged("LicenceOptions");
+                }
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        internal int PrgKey {
+            get {
+                return this.PrgKeyField;
+            }
+            set {
+                if ((this.PrgKeyField.Equals(value) != true)) {
+                    this.PrgKeyField = value;
+                    this.RaisePropertyChanged("PrgKey");
+                }
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        internal string WindowsUser {
+            get {
+                return this.WindowsUserField;
+            }
+            set {
+                if ((object.ReferenceEquals(this.WindowsUserField, value) != true)) {
+                    this.WindowsUserField = value;
+                    this.RaisePropertyChanged("WindowsUser");
+                }
+            }
+        }
+        
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        
+        protected void RaisePropertyChanged(string propertyName) {
+            System.ComponentModel.PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null)) {
+                propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="ProgramsData", Namespace="http://schemas.datacontract.org/2004/07/Zennelia.Licensing.BackendService")]
+    [System.SerializableAttribute()]
+    internal class ProgramsData : object, System.Runtime.Serialization.IExtensibleDataObject, System.ComponentModel.INotifyPropertyChanged {
+        [System.NonSerializedAttribute()]
+        private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
+        
+        [global::System.ComponentModel.BrowsableAttribute(false)]
+        public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
+            get {
+                return this.extensionDataField;
+            }
+            set {
+                this.extensionDataField = value;
+            }
+        }
+        
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        
+        protected void RaisePropertyChanged(string propertyName) {
+            System.ComponentModel.PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null)) {
+                propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="LicenceCheckData", Namespace="http://schemas.datacontract.org/2004/07/Zennelia.Licensing.BackendService")]
+    [System.SerializableAttribute()]
+    internal class LicenceCheckData : object, System.Runtime.Serialization.IExtensibleDataObject, System.ComponentModel.INotifyPropertyChanged {
+        [System.NonSerializedAttribute()]
+        private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
+        
+        [global::System.ComponentModel.BrowsableAttribute(false)]
+        public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
+            get {
+                return this.extensionDataField;
+            }
+            set {
+                this.extensionDataField = value;
+            }
+        }
+        
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        
+        protected void RaisePropertyChanged(string propertyName) {
+            System.ComponentModel.PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null)) {
+                propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="LicenceData", Namespace="http://schemas.datacontract.org/2004/07/Zennelia.Licensing.BackendService")]
+    [System.SerializableAttribute()]
+    internal class LicenceData : object, System.Runtime.Serialization.IExtensibleDataObject, System.ComponentModel.INotifyPropertyChanged {
+        [System.NonSerializedAttribute()]
+        private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
+        
+        [global::System.ComponentModel.BrowsableAttribute(false)]
+        public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
+            get {
+                return this.extensionDataField;
+            }
+            set {
+                this.extensionDataField = value;
+            }
+        }
+        
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        
+        protected void RaisePropertyChanged(string propertyName) {
+            System.ComponentModel.PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null)) {
+                propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="UserRelationData", Namespace="http://schemas.datacontract.org/2004/07/Zennelia.Licensing.BackendService")]
+    [System.SerializableAttribute()]
+    internal class UserRelationData : object, System.Runtime.Serialization.IExtensibleDataObject, System.ComponentModel.INotifyPropertyChanged {
+        [System.NonSerializedAttribute()]
+        private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
+        
+        [global::System.ComponentModel.BrowsableAttribute(false)]
+        public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
+            get {
+                return this.extensionDataField;
+            }
+            set {
+                this.extensionDataField = value;
+            }
+        }
+        
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        
+        protected void RaisePropertyChanged(string propertyName) {
+            System.ComponentModel.PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null)) {
+                propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
 }

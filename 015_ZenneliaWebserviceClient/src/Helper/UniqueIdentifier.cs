@@ -16,8 +16,8 @@ namespace Zennelia.Webservice.Client.Helper
       _identifier = GetHash("ComputerInfo >> " +
                             Registry.GetUniqueIdentifierInfo() +
                             "\nNAME >> " +
-                            Environment.MachineName,
-                            Environment.MachineName);
+                            System.Environment.MachineName,
+                            System.Environment.MachineName);
 
       return _identifier;
     }
@@ -31,8 +31,8 @@ namespace Zennelia.Webservice.Client.Helper
       _identifier = GetHash("ComputerInfo >> " +
                             Registry.GetUniqueIdentifierInfo() +
                             "\nNAME >> " +
-                            Environment.MachineName,
-                            Environment.MachineName + modifier.ToString());
+                            System.Environment.MachineName,
+                            System.Environment.MachineName + modifier.ToString());
 
       return _identifier;
     }

@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+using Zennelia.Licensing.Dialogs;
+using static Zennelia.Tests.Licensing.LicensingFixture;
+
+namespace Zennelia.Tests.Licensing
+{
+    /// <summary>
+    /// The WinForms dialogs of Zennelia.Licensing.Dialogs.dll (the WPF ones do not run under Mono).
+    /// </summary>
+    [Collection("Licensing")]
+    public class DialogsTests
+    {
+        private static T Find<T>(Form form, string name) where T : Control
+        {
+            return (T)form.Controls.Find(name, true).Single();
+        }
+
+        [Fact]
+        public void J16_LocalLicencesOverviewShowsTheServersEmptyLists()
+        {
+            DemoLicence();
+            using (var overview = new LocalLicencesOverview())
+            {
+                Assert.Equal("All", Find<ComboBox>(overview, "cboProgram").SelectedItem);
+                Assert.Equal("All", Find<ComboBox>(overview, "cboUserName").SelectedItem);
+                Assert.Equal(0, Find<DataGridView>(overview, "dataGridViewActive").Rows.Count);
+                Assert.Equal("Demo, 13185", Find<Label>(overview, "lblInfo").Text);
+                using (var info = new LicenceInfo())
+                {
+                    Assert.Contains(info.Controls.OfType<Label>(), c => c.Text == "Demo, 13185");
+                }
+            }
+        }
+
+        [Fact]
+        public void J17_DongleSingleLicenceInformationListsProgramsOfTheSelection()
+        {
+            var devices = new List<KeyValuePair<string, List<string>>> { new KeyValuePair<string, List<string>>("Dongle 1", new List<string> { "TestPrg" }) };
+            var singles = new List<KeyValuePair<string, List<string>>> { new KeyValuePair<string, List<string>>("Workplace 1", new List<string> { "TestPrg", "TestOption" }) };
+            using (var form = new DongleSingleLicenceInformation(devices, singles))
+            {
+                form.Show();
+                var singleList = Find<ListBox>(form, "lbSingleLicence");
+                Assert.Equal(-1, singleList.SelectedIndex);
+                singleList.SelectedIndex = 0;
+                Assert.Equal(new[] { "TestPrg", "TestOption" }, Find<ListBox>(form, "lbPrograms").Items.Cast<string>());
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void J18_FeatureDemoWindowShowsTheTimeLeft()
+        {
+            using (var window = new FeatureDemoWindow("TestOption", TimeSpan.FromHours(50)))
+            {
+                Assert.Equal("Demo of TestOption", window.Text);
+                Assert.Equal("Demo version of TestOption: 2 days left.", Find<Label>(window, "_lblDemoRemaining").Text);
+            }
+        }
+
+        [Fact]
+        public void J20_InvalidatedDialogClosesOnlyWhenRevalidated()
+        {
+            using (var dialog = new InvalidatedDialogForm("removed"))
+            {
+                dialog.LicenceVerifierOnLicenceReValidated(false, "still missing");
+                Assert.Equal(DialogResult.None, dialog.DialogResult);
+                Assert.Contains(dialog.Controls.OfType<Label>(), c => c.Text == "still missing");
+                dialog.LicenceVerifierOnLicenceReValidated(true, "");
+                Assert.Equal(DialogResult.OK, dialog.DialogResult);
+            }
+        }
+    }
+}
