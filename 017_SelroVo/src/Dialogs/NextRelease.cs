@@ -249,7 +249,7 @@ namespace SelroVo.Dialogs
             // again, so another result other than Ok shows the prompt again.
             Invoke((MethodInvoker)delegate
             {
-                if (e.FSNStatus == UpdateFunctions.FsnStatus.Ok)
+                if (e.FSNStatus == InstallationStatus.Ok)
                 {
                     return;
                 }

@@ -17,10 +17,12 @@ using SelroVo.Properties;
 using SelroVo.Registry;
 using SelroVo.TabViews;
 using Zennelia.Webservice.Controller;
-using Settings = SelroVo.Registry.Settings;
 
 namespace SelroVo.Dialogs
 {
+    using Common = SelroVo.Helper.Common;
+    using Settings = SelroVo.Registry.Settings;
+
     public class StartForm : Form
     {
         /// <summary>
@@ -1270,7 +1272,7 @@ namespace SelroVo.Dialogs
             }
 
             Cursor = Cursors.Default;
-            if (Patches.ShowAvailable(this, Installation.Release.GetInstalledReleaseName(), true) == DialogResult.None)
+            if (Patches.ShowAvailable(this, Installation.Release.GetInstalledReleaseName(), true) == PatchInstallStatus.NothingToDo)
             {
                 SetPatchNotification();
                 return;
@@ -1581,7 +1583,7 @@ namespace SelroVo.Dialogs
                         {
                             ZenneliaConfiguration configForm = new ZenneliaConfiguration
                             {
-                                StartTab = StartOption
+                                StartTab = receivedText.TrimStart('/')
                             };
                             configForm.ShowDialog(this);
                         }

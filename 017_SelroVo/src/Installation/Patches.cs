@@ -153,7 +153,7 @@ namespace SelroVo.Installation
                 }
 
                 string checkFolder = Directories.GetInstalledReleaseFolder();
-                if (!string.IsNullOrEmpty(checkFolder) && Settings.GetInternalStatus())
+                if (!string.IsNullOrEmpty(checkFolder) && Registry.Settings.GetInternalStatus())
                 {
                     releaseFolder = checkFolder;
                 }
@@ -306,7 +306,7 @@ namespace SelroVo.Installation
                 }
 
                 string checkFolder = Directories.GetInstalledReleaseFolder();
-                if (!string.IsNullOrEmpty(checkFolder) && Settings.GetInternalStatus())
+                if (!string.IsNullOrEmpty(checkFolder) && Registry.Settings.GetInternalStatus())
                 {
                     releaseFolder = checkFolder;
                 }
@@ -426,7 +426,7 @@ namespace SelroVo.Installation
 
         private static List<string> GetPatchFilesInternal(string releaseName, bool fromLocalDir)
         {
-            bool isInternal = Settings.GetInternalStatus();
+            bool isInternal = Registry.Settings.GetInternalStatus();
 
             var resultFile = "Patchlist2_z.txt";
             var resultFileIntern = "Patchlist.Intern_z.txt";
@@ -687,7 +687,7 @@ namespace SelroVo.Installation
                     missingPatchFiles.Add(patchFile);
                     continue;
                 }
-                if (!Settings.GetInternalStatus())
+                if (!Registry.Settings.GetInternalStatus())
                 {
                     continue;
                 }
@@ -875,7 +875,7 @@ namespace SelroVo.Installation
         private static bool MoveFileTillWriteable(string source, string target, Int32 maxTimeToWaitSeconds = 10)
         {
             var moved = false;
-            var tickCount = Environment.TickCount;
+            var tickCount = System.Environment.TickCount;
             do
             {
                 try
@@ -890,7 +890,7 @@ namespace SelroVo.Installation
                     Thread.Sleep(1000);
                 }
 
-                if ((Environment.TickCount - tickCount) > maxTimeToWaitSeconds * 1000)
+                if ((System.Environment.TickCount - tickCount) > maxTimeToWaitSeconds * 1000)
                 {
                     
                     Logging.Default.Error("Moving file failed after " + maxTimeToWaitSeconds + " seconds.");

@@ -1,7 +1,6 @@
 using SelroVo.Dialogs;
 using SelroVo.Enums;
 using SelroVo.Net;
-using SelroVo._3rdParty;
 using SelroVo.Registry;
 using System;
 using System.Diagnostics;

@@ -358,7 +358,7 @@ namespace SelroVo.TabViews
                     var db = GetZenneliaDb(_databases);
                     var result = CommonFunctions.CheckUsabilityForOneDatabase(cn, db, ProgressTest);
 
-                    if (result == Constants.EDatabaseCheck.Ok)
+                    if (result == Database.Constants.EDatabaseCheck.Ok)
                     {
                         ProgressTest(this,
                             new ProgressChangedEventArgs(
@@ -381,7 +381,7 @@ namespace SelroVo.TabViews
                                     cn)));
                     }
 
-                    if (result == Constants.EDatabaseCheck.Ok)
+                    if (result == Database.Constants.EDatabaseCheck.Ok)
                     {
                         // Only a successful primary check writes 0 to the AlternateDB setting; a
                         // failure leaves it unchanged.
@@ -395,7 +395,7 @@ namespace SelroVo.TabViews
                         var otherDb = GetZenneliaDb(_databases);
                         result = CommonFunctions.CheckUsabilityForOneDatabase(
                             alternateConnectionInfo, otherDb, ProgressTest);
-                        if (result == Constants.EDatabaseCheck.Ok)
+                        if (result == Database.Constants.EDatabaseCheck.Ok)
                         {
                             ProgressTest(this,
                                 new ProgressChangedEventArgs(
@@ -427,7 +427,7 @@ namespace SelroVo.TabViews
                     {
                         var result = CommonFunctions.CheckUsabilityForOneDatabase(cn, other, ProgressTest);
 
-                        if (result == Constants.EDatabaseCheck.Ok)
+                        if (result == Database.Constants.EDatabaseCheck.Ok)
                         {
                             ProgressTest(this,
                                 new ProgressChangedEventArgs(

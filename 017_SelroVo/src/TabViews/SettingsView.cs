@@ -1,8 +1,7 @@
 using Zennelia.Common;
-using Zennelia.Licensing.Config;
 using SelroVo.Controls;
 using SelroVo.Controls.DataGridView;
-using SelroVo.Controls.DataGridView.TextButton;
+using static SelroVo.Controls.DataGridView.TextButton;
 using SelroVo.Dialogs;
 using SelroVo.Helper;
 using SelroVo.IO;
@@ -298,7 +297,7 @@ namespace SelroVo.TabViews
         {
             int language = Convert.ToInt32(cm.Value);
             Functions.SetRegValue("Software\\Valsatec + Beldevan GmbH\\Globals\\Settings", regItem, RegistryHive.CurrentUser, language, true);            
-            ProgramList.WriteForToolsIntf();
+            Setup.ProgramList.WriteForToolsIntf();
         }
 
         /// <summary>

@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.Win32;
+using SelroVo;
+using SelroVo.Admin;
+using SelroVo.Enums;
+using SelroVo.Models;
+using Xunit;
+
+namespace Zennelia.Tests.Admin
+{
+    public class AdminCommandsTests
+    {
+        private const string TestKey = @"Software\Valsatec + Beldevan GmbH\Tests";
+
+        [Fact]
+        public void SavedActionlistIsCarriedOutByTheAdminCommandsWithItsAdminActionsOnly()
+        {
+            string value = Guid.NewGuid().ToString("N");
+            using (var folders = new TestFolders())
+            {
+                try
+                {
+                    var actions = new List<InstallAction>
+                    {
+                        new InstallAction(TestKey + "%AdminValue%" + value, ActionType.SetHklm, true, true, 0, false),
+                        // not an admin action: the admin program leaves it to the user's run
+                        new InstallAction(TestKey + "%UserValue%" + value, ActionType.SetHklm, false, true, 0, false)
+                    };
+                    string file = Commands.SaveActionlistForAdmin(actions);
+
+                    int result = Commands.ExecuteCommandLineArgs(new[]
+                    {
+                        "-release", "R-2099-1", "-folder", folders.Sub("R-2099-1"),
+                        "-releasesideinstallation", "R-2099-1-x86", "-foldersideinstallation", folders.Sub("R-2099-1-x86"),
+                        "-actionlist", file
+                    });
+
+                    Assert.Equal((int)AdminCommandResult.Successful, result);
+                    using (RegistryKey key = Registry.LocalMachine.OpenSubKey(TestKey))
+                    {
+                        Assert.Equal(value, key?.GetValue("AdminValue"));
+                        Assert.Null(key?.GetValue("UserValue"));
+                    }
+                }
+                finally
+                {
+                    Registry.LocalMachine.DeleteSubKeyTree(TestKey, false);
+                    Commands.IsAdmin = false;
+                }
+            }
+        }
+
+        [Fact]
+        public void UnknownSwitchGivesUnsuccessful()
+        {
+            Assert.Equal((int)AdminCommandResult.Unsuccessful, Commands.ExecuteCommandLineArgs(new[] { "-nosuchswitch" }));
+            Commands.IsAdmin = false;
+        }
+
+        [Fact]
+        public void MissingActionlistGivesUnsuccessful()
+        {
+            Assert.Equal((int)AdminCommandResult.Unsuccessful,
+                         Commands.ExecuteCommandLineArgs(new[] { "-actionlist", "/nonexistent/actionlist.txt" }));
+            Commands.IsAdmin = false;
+        }
+    }
+}
