@@ -28,7 +28,6 @@ namespace SelroVo
         private const string LicenseFileFilter = "*.lic|*.lic|*.*|*.*";
         private const string LicenseAsciiFileName = "ZenneliaLicense.txt";
         private const string LicenseTempFolder = "ZenneliaLicense";
-        private const string WebFolderLicenses = "ZenneliaLicenses";
         private const string LocalLicenceServerShare = "Zennelia";
         /// <summary>
         /// Licence file setting holding the end (yyyy-MM-dd) of a runtime licence.
@@ -285,7 +284,7 @@ namespace SelroVo
         }
 
         /// <summary>
-        /// Fetches the customer's licence file from the licence folder of the download server and
+        /// Fetches the customer's licence file from the licence address of the web server and
         /// installs it; reports SystemLicenseNotFound when no licence is installed.
         /// </summary>
         public static void UpdateSystemLicenseFromWeb(LicenseCheckCompletedEventHandler completed)
@@ -308,19 +307,9 @@ namespace SelroVo
         private static LicenceStatus UpdateFromWeb(int customerNumber)
         {
             string fileName = customerNumber.ToString(CultureInfo.InvariantCulture) + Path.GetExtension(SystemLicenseFilename());
-            string url = Helper.Common.WebAddressCombine(DownloadFunctions.GetDownLoadAddress(DownloadFunctions.DownLoadBasePath.None, false), WebFolderLicenses, fileName);
+            string url = Constants.WebAddressLicense + fileName;
             string localFile = Path.Combine(GetZenneliaLicenseTempPath(), fileName);
-            try
-            {
-                Directory.CreateDirectory(GetZenneliaLicenseTempPath());
-                File.Delete(localFile);
-                DownloadFunctions.FileDownload(url, localFile, true, true);
-            }
-            catch (Exception e)
-            {
-                Default.Warning(url + ": " + e.Message);
-            }
-
+            DownloadFunctions.FileDownload(url, localFile, true, true);
             if (!File.Exists(localFile) || new FileInfo(localFile).Length == 0)
             {
                 return LicenceStatus.LicenceOnWebNotFound;

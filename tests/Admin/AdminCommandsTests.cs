@@ -52,6 +52,37 @@ namespace Zennelia.Tests.Admin
         }
 
         [Fact]
+        public void LayoutFolderIsSavedToTheMachineThroughTheAdminProgram()
+        {
+            const string keyDirectories = @"Software\Valsatec + Beldevan GmbH\Globals\Directories";
+            using (var folders = new TestFolders())
+            using (RegistryKey user = Registry.CurrentUser.CreateSubKey(keyDirectories))
+            {
+                folders.SetDirectory("InstallPath", folders.Root);
+                folders.SetDirectory("current", "R-2099-1");
+                folders.SetDirectory("BasePath", "");
+                folders.Sub("R-2099-1");
+                string layout = folders.Sub("Layouts");
+                object saved = user.GetValue("BasePath");
+                user.SetValue("BasePath", layout);
+                try
+                {
+                    Commands.SaveLayoutToHKLM();
+
+                    using (RegistryKey machine = Registry.LocalMachine.OpenSubKey(keyDirectories))
+                    {
+                        Assert.Equal(layout, machine.GetValue("BasePath"));
+                    }
+                }
+                finally
+                {
+                    if (saved == null) { user.DeleteValue("BasePath", false); }
+                    else { user.SetValue("BasePath", saved); }
+                }
+            }
+        }
+
+        [Fact]
         public void UnknownSwitchGivesUnsuccessful()
         {
             Assert.Equal((int)AdminCommandResult.Unsuccessful, Commands.ExecuteCommandLineArgs(new[] { "-nosuchswitch" }));

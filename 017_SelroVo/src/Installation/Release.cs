@@ -85,12 +85,12 @@ namespace SelroVo.Installation
             };
 
         /// <summary>
-        /// The active release (HKLM Directories current); null when there is none.
+        /// The active release (HKLM Directories current); defaultName when there is none.
         /// </summary>
-        public static string GetInstalledReleaseName()
+        public static string GetInstalledReleaseName(string defaultName = null)
         {
             string current = Functions.GetZenneliaLmDirectories(Constants.RegItemCurrentInstallation);
-            return string.IsNullOrEmpty(current) ? null : current.TrimEnd('\\', '/').Split('\\', '/').Last();
+            return string.IsNullOrEmpty(current) ? defaultName : current.TrimEnd('\\', '/').Split('\\', '/').Last();
         }
 
         public static InstallAction GetInstallAction(ActionType actionType, int subIndex = 0)
@@ -109,7 +109,7 @@ namespace SelroVo.Installation
         /// </summary>
         public static string GetNextReleaseNameFromDownload()
         {
-            string label = Settings.GetInternalStatus() ? Constants.LabelFileInternal : Constants.LabelFilePublic;
+            string label = Registry.Settings.GetInternalStatus() ? Constants.LabelFileInternal : Constants.LabelFilePublic;
             return ReadFirstLine(DownloadFunctions.GetDownLoadAddress() + label);
         }
 

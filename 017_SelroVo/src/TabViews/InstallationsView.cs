@@ -9,6 +9,7 @@ using SelroVo.Controls.DataGridView;
 using SelroVo.Dialogs;
 using SelroVo.Installation;
 using SelroVo.IO;
+using SelroVo.Models;
 
 namespace SelroVo.TabViews
 {
