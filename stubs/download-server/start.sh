@@ -9,12 +9,7 @@ here=$(cd "$(dirname "$0")" && pwd)
 url=http://127.0.0.1:8090/
 answers() { (exec 3<>/dev/tcp/127.0.0.1/8090) 2>/dev/null; }
 mkdir -p "$here/www"
-setting="$here/www/.set-setting.exe"
-if [ ! -f "$setting" ]; then
-  printf '%s\n' 'class S { static void Main(string[] a) { Microsoft.Win32.Registry.CurrentUser.CreateSubKey(a[0]).SetValue(a[1], a[2]); } }' > "$here/www/.set-setting.cs"
-  mcs -nologo -out:"$setting" "$here/www/.set-setting.cs"
-fi
-mono "$setting" 'Software\Valsatec + Beldevan GmbH\Globals\Settings' AlternateServer "$url"
+bash "$here/../set-setting.sh" AlternateServer "$url"
 answers && exit 0
 set -e
 for s in "$here"/make-*.sh; do [ -f "$s" ] && bash "$s"; done

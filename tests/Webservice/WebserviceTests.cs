@@ -201,8 +201,10 @@ namespace Zennelia.Tests.Webservice
         public void UnreachableServiceGivesNoClient()
         {
             const string key = @"Software\Valsatec + Beldevan GmbH\Globals\Settings";
+            object url;
             using (var settings = Registry.CurrentUser.CreateSubKey(key))
             {
+                url = settings.GetValue("WebserviceUrl");
                 settings.SetValue("WebserviceUrl", "http://127.0.0.1:9/zennelia/");
             }
             try
@@ -220,7 +222,7 @@ namespace Zennelia.Tests.Webservice
             {
                 using (var settings = Registry.CurrentUser.CreateSubKey(key))
                 {
-                    settings.DeleteValue("WebserviceUrl", false);
+                    settings.SetValue("WebserviceUrl", url);
                 }
             }
         }

@@ -14,7 +14,7 @@ namespace Zennelia.Webservice.Controller.ServiceReference
     {
         private const string KeySettings = @"Software\Valsatec + Beldevan GmbH\Globals\Settings";
 
-        private const string DefaultUrl = "http://127.0.0.1:8089/zennelia/";
+        private const string DefaultUrl = "https://webservice.zennelia.example/zennelia/";
 
         private readonly WebClient _webClient = new WebClient { Encoding = Encoding.UTF8 };
 
