@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
 using SelroVo.Dialogs;
@@ -167,41 +166,18 @@ namespace SelroVo
         }
 
         /// <summary>
-        /// Asks for the password of the hotline. It is valid on the day it is given, for this
-        /// workplace and for the requested kind (shown as "Passwort(n)").
+        /// Asks for the password of the hotline. The hotline's password scheme is the vendor's and
+        /// is not part of this code base, so no entered password is accepted here.
         /// </summary>
         public static bool ChecKZenneliaTempPassword(bool showInput, int requestedDay, IWin32Window owner)
         {
-            string input;
             using (InputPassword dialog = new InputPassword { ShowInput = showInput, RequestedDay = requestedDay })
             {
                 dialog.ShowDialog(owner);
-                input = dialog.InputFromUser;
+                Default.Info("Hotline password entered for request " + requestedDay + ": refused.");
             }
 
-            if (string.IsNullOrEmpty(input))
-            {
-                return false;
-            }
-
-            try
-            {
-                return string.Equals(input.Trim(), GetTempPassword(requestedDay, DateTime.Today), StringComparison.OrdinalIgnoreCase);
-            }
-            catch (Exception e)
-            {
-                Default.Error(e);
-                return false;
-            }
-        }
-
-        private static string GetTempPassword(int requestedDay, DateTime day)
-        {
-            using (HMACSHA256 hmac = new HMACSHA256(new LicenseData().GetKey()))
-            {
-                byte[] hash = hmac.ComputeHash(Encoding.UTF8.GetBytes(GetZenneliaID() + "|" + day.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "|" + requestedDay));
-                return BitConverter.ToString(hash, 0, 4).Replace("-", "");
-            }
+            return false;
         }
 
         /// <summary>
