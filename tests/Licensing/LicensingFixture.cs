@@ -26,7 +26,8 @@ namespace Zennelia.Tests.Licensing
         private const string KeySettings = @"Software\Valsatec + Beldevan GmbH\Globals\Settings";
 
         private readonly List<Action> _restore = new List<Action>();
-        private readonly string _installPath = Path.Combine(Path.GetTempPath(), "zennelia-licensing-tests");
+        // A new folder each run: the program list is read again only when the release path changes.
+        private readonly string _installPath = Path.Combine(Path.GetTempPath(), "zennelia-licensing-tests-" + Guid.NewGuid().ToString("N"));
 
         public LicensingFixture()
         {
