@@ -581,7 +581,8 @@ namespace SelroVo.TabViews
         private void dgv_CellPainting(object sender, DataGridViewCellPaintingEventArgs e)
         {
             int visibleRowsCount = DGVData.DisplayedRowCount(true);
-            int minRow = DGVData.FirstDisplayedCell.RowIndex;
+            // The same row as FirstDisplayedCell.RowIndex; Mono leaves FirstDisplayedCell null.
+            int minRow = DGVData.FirstDisplayedScrollingRowIndex;
             int maxRow = minRow + visibleRowsCount -1;
 
             bool buttonVisible = false;
@@ -618,7 +619,9 @@ namespace SelroVo.TabViews
                     // The button control is a separate control, placed over the cell bounds on
                     // every paint.
                     cell.EditingControl.Location = new Point(e.CellBounds.X, e.CellBounds.Y);
-                    cell.EditingControl.Size = new Size(e.CellBounds.Width, e.CellBounds.Height);
+                    // The control keeps its own height; asking for the cell height makes Mono
+                    // re-lay out the grid on every paint.
+                    cell.EditingControl.Size = new Size(e.CellBounds.Width, cell.EditingControl.Height);
                 }
             }
         }
