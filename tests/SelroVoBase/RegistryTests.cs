@@ -99,15 +99,17 @@ namespace Zennelia.Tests.SelroVoBase
         }
 
         [Fact]
-        public void InternetCheckIsFullAndNotificationsOnUntilSetOtherwise()
+        public void InternetCheckIsSuspendedAndNotificationsOnUntilSetOtherwise()
         {
             using (new RegistrySnapshot(RegistryHive.CurrentUser, Constants.KeyZenneliaSettings, "InternetCheckStatus", "UpdateNotifications"))
             {
                 Functions.DeleteEntryCU(Constants.KeyZenneliaSettings, "InternetCheckStatus");
                 Functions.DeleteEntryCU(Constants.KeyZenneliaSettings, "UpdateNotifications");
-                Assert.Equal(2, RegistrySettings.GetInternetCheckStatus());
+                Assert.Equal(0, RegistrySettings.GetInternetCheckStatus());
                 Assert.False(RegistrySettings.UpdateNotificationsDisabled());
 
+                Functions.SetZenneliaCuSettings("InternetCheckStatus", 2);
+                Assert.Equal(2, RegistrySettings.GetInternetCheckStatus());
                 Functions.SetZenneliaCuSettings("InternetCheckStatus", 0);
                 Functions.SetZenneliaCuSettings("UpdateNotifications", 1);
                 Assert.Equal(0, RegistrySettings.GetInternetCheckStatus());

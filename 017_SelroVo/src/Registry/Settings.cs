@@ -17,11 +17,12 @@ namespace SelroVo.Registry
 			return Zennelia.Common.Registry.IsZenneliaInternal();
 		}
 		/// <summary>
-		/// 0 suspends all checks, 1 checks patches only, 2 checks everything (also the default).
+		/// 0 suspends all checks (also while no value is stored, as UpdateFunctions reads it), 1 checks
+		/// patches only, 2 checks everything.
 		/// </summary>
 		public static int GetInternetCheckStatus()
 		{
-			return Functions.GetZenneliaCuSettingsInt(Constants.RegItemInternetCheck, Constants.InternetCheckFull);
+			return Functions.GetZenneliaCuSettingsInt(Constants.RegItemInternetCheck, Constants.InternetCheckSuspended);
 		}
 		/// <summary>
 		/// The settings grid stores 1 in UpdateNotifications to disable the notifier.
