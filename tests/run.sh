@@ -8,7 +8,8 @@ runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2
 export MONO_IOMAP=all
 out="${BuildRoot:-$root/}bin"
 bash stubs/start-servers.sh
-timeout 45m xvfb-run -a mono "$runner" "$out/Zennelia.Tests.dll" -parallel none -xml "$out/test-results.xml"
+rm -f "$out/test-results.xml"
+timeout ${TEST_TIMEOUT:-45m} xvfb-run -a mono "$runner" "$out/Zennelia.Tests.dll" -parallel none -xml "$out/test-results.xml"
 rc=$?
 python3 - "$out/test-results.xml" <<'PY'
 import sys, xml.etree.ElementTree as ET

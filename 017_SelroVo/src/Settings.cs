@@ -189,7 +189,7 @@ namespace SelroVo
 			}
 			string path = Commands.SaveActionlistForAdmin(list);
 			string arguments = "-actionlist \"" + path + "\"";
-			Commands.StartAdminProgram(null, null, arguments, null, null, false);
+			Commands.StartAdminProgram(null, null, arguments, null, null);
 			// Re-read so that later steps use the value actually stored, not the one typed in the
 			// dialog.
 			text = Settings.GetZenneliaRootPathLm();

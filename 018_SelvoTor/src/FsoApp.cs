@@ -871,11 +871,11 @@ namespace SelvoTor
         }
 
         /// <summary>
-        /// Retrieves the 'current' value of the 'Globals\Directories' key from the local machine registry.
+        /// Folder of the release named by the 'current' value of the 'Globals\Directories' key in the local machine registry.
         /// </summary>
         private static string GetReleaseFromRegistry()
         {
-            return Functions.GetRegValue("Software\\Valsatec + Beldevan GmbH\\Globals\\Directories", "current", RegistryHive.LocalMachine);
+            return Directories.GetInstalledReleaseFolder();
         }
 
         /// <summary>

@@ -169,7 +169,16 @@ namespace Zennelia.Tests.Webservice
         [Fact]
         public void CustomerDataReadsTheDatabaseFromConnectionsXml()
         {
+            const string key = @"Software\Valsatec + Beldevan GmbH\Globals\Directories";
+            object userPath;
+            using (var directories = Registry.CurrentUser.CreateSubKey(key))
+            {
+                // The user's own value wins over the machine's: clear it for the test.
+                userPath = directories.GetValue("UserPath");
+                directories.DeleteValue("UserPath", false);
+            }
             using (var folders = new TestFolders())
+            try
             {
                 folders.SetDirectory("UserPath", folders.Root);
                 File.WriteAllText(Path.Combine(folders.Root, "Connections.xml"),
@@ -179,6 +188,16 @@ namespace Zennelia.Tests.Webservice
                 Assert.Equal("mariadb", Zennelia.Webservice.Controller.Helper.CustomerData.GetProvider());
                 Assert.Equal("dbhost", Zennelia.Webservice.Controller.Helper.CustomerData.GetServerName());
                 Assert.Equal("SQL", Zennelia.Webservice.Controller.Helper.CustomerData.GetDataAdministration());
+            }
+            finally
+            {
+                if (userPath != null)
+                {
+                    using (var directories = Registry.CurrentUser.CreateSubKey(key))
+                    {
+                        directories.SetValue("UserPath", userPath);
+                    }
+                }
             }
         }
 

@@ -105,7 +105,7 @@ namespace SelroVo.Dialogs
             panelButtons.Controls.Add(CmdOK);
             panelButtons.Controls.Add(CmdCancel);
             panelButtons.Dock = DockStyle.Bottom;
-            panelButtons.Height = 44;
+            panelButtons.Size = new Size(480, 44);
             panelButtons.Name = "panelButtons";
             // 
             // CmdOK
