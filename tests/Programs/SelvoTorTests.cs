@@ -8,8 +8,6 @@ using System.Net;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using System.Xml;
-using System.Xml.Linq;
 using Microsoft.Win32;
 using SelroVo;
 using SelroVo.Dialogs;
@@ -17,6 +15,8 @@ using SelroVo.Registry;
 using Settings = SelroVo.Settings;
 using Xunit;
 using Zennelia.Tests.SelroVoBase;
+using Zennelia.Tests.SelroVoViews;
+using static Zennelia.Tests.Programs.MonoRegistryFiles;
 
 namespace Zennelia.Tests.Programs
 {
@@ -154,7 +154,7 @@ namespace Zennelia.Tests.Programs
                     if (form is NextRelease next && next.Visible && !string.IsNullOrEmpty(next.NextReleaseName) && form.Tag == null)
                     {
                         form.Tag = "clicked";
-                        Field<Button>(form, "CmdOK").PerformClick();
+                        Ui.Field<Button>(form, "CmdOK").PerformClick();
                     }
                 }, () => installed = FsoApp.GetMethod("EnsureReleaseInstalled", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { "" }));
             }
@@ -177,8 +177,8 @@ namespace Zennelia.Tests.Programs
                 if (form is CheckRootFolder && form.Visible && form.Tag == null)
                 {
                     form.Tag = "clicked";
-                    Field<TextBox>(form, "txNewRootPath").Text = newRoot;
-                    Field<Button>(form, "CmdOK").PerformClick();
+                    Ui.Field<TextBox>(form, "txNewRootPath").Text = newRoot;
+                    Ui.Field<Button>(form, "CmdOK").PerformClick();
                 }
                 else if (form.GetType().Name == "MessageBoxForm")
                 {
@@ -451,34 +451,6 @@ namespace Zennelia.Tests.Programs
             public void Dispose()
             {
                 _undo();
-            }
-        }
-
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
-
-        /// <summary>
-        /// Mono's registry keeps each key's values in the file values.xml of the key's folder.
-        /// </summary>
-        private static void Write(string key, params (string Name, string Value)[] values)
-        {
-            Directory.CreateDirectory(key);
-            File.WriteAllText(Path.Combine(key, "values.xml"),
-                              new XElement("values", values.Select(v => new XElement("value", new XAttribute("name", v.Name),
-                                                                                        new XAttribute("type", "string"), v.Value))).ToString());
-        }
-
-        private static Dictionary<string, string> Read(string key)
-        {
-            try
-            {
-                return XDocument.Load(Path.Combine(key, "values.xml")).Root.Elements("value").ToDictionary(v => (string)v.Attribute("name"), v => v.Value);
-            }
-            catch (Exception e) when (e is IOException || e is XmlException)
-            {
-                return new Dictionary<string, string>();
             }
         }
     }

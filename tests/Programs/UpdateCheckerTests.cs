@@ -5,8 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using System.Xml;
-using System.Xml.Linq;
 using EvveMex;
 using Microsoft.Win32;
 using SelroVo;
@@ -14,6 +12,8 @@ using SelroVo.Integrity;
 using SelroVo.Registry;
 using Xunit;
 using Zennelia.Tests.SelroVoBase;
+using Zennelia.Tests.SelroVoViews;
+using static Zennelia.Tests.Programs.MonoRegistryFiles;
 
 namespace Zennelia.Tests.Programs
 {
@@ -98,10 +98,10 @@ namespace Zennelia.Tests.Programs
                 typeof(Main).GetMethod("SetUpdate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, new object[] { true });
 
                 UpdateWindow popup = Application.OpenForms.OfType<UpdateWindow>().Single();
-                Assert.True(Field<Button>(popup, "_btnReleaseUpdate").Visible);
-                Assert.True(Field<Button>(popup, "_btnPatchUpdate").Visible);
-                Assert.False(Field<Button>(popup, "_btnFsoUpdate").Visible);
-                Field<Button>(popup, "_btnPatchUpdate").PerformClick();
+                Assert.True(Ui.Field<Button>(popup, "_btnReleaseUpdate").Visible);
+                Assert.True(Ui.Field<Button>(popup, "_btnPatchUpdate").Visible);
+                Assert.False(Ui.Field<Button>(popup, "_btnFsoUpdate").Visible);
+                Ui.Field<Button>(popup, "_btnPatchUpdate").PerformClick();
                 Assert.False(popup.Visible);
                 popup.Dispose();
             }
@@ -128,7 +128,7 @@ namespace Zennelia.Tests.Programs
                     timer.Tick += (sender, args) =>
                     {
                         ProgressResultWindow window = Application.OpenForms.OfType<ProgressResultWindow>().FirstOrDefault();
-                        message = window == null ? null : Field<Label>(window, "lbMessage").Text;
+                        message = window == null ? null : Ui.Field<Label>(window, "lbMessage").Text;
                         window?.Close();
                     };
                     typeof(Main).GetMethod("SetUpdate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, new object[] { false });
@@ -178,35 +178,7 @@ namespace Zennelia.Tests.Programs
 
         private static ContextMenuStrip Menu(Main main)
         {
-            return Field<NotifyIcon>(main, "_updateNotifyicon").ContextMenuStrip;
-        }
-
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
-
-        /// <summary>
-        /// Mono's registry keeps each key's values in the file values.xml of the key's folder.
-        /// </summary>
-        private static void Write(string key, params (string Name, string Value)[] values)
-        {
-            Directory.CreateDirectory(key);
-            File.WriteAllText(Path.Combine(key, "values.xml"),
-                              new XElement("values", values.Select(v => new XElement("value", new XAttribute("name", v.Name),
-                                                                                        new XAttribute("type", "string"), v.Value))).ToString());
-        }
-
-        private static Dictionary<string, string> Read(string key)
-        {
-            try
-            {
-                return XDocument.Load(Path.Combine(key, "values.xml")).Root.Elements("value").ToDictionary(v => (string)v.Attribute("name"), v => v.Value);
-            }
-            catch (Exception e) when (e is IOException || e is XmlException)
-            {
-                return new Dictionary<string, string>();
-            }
+            return Ui.Field<NotifyIcon>(main, "_updateNotifyicon").ContextMenuStrip;
         }
     }
 }
