@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using SelroVo.Enums;
 using SelroVo.IO;
 using SelroVo.Logging;
 using SelroVo.Models;
@@ -128,7 +129,8 @@ namespace SelroVo.Helper
 
         /// <summary>
         /// Waits until no background check runs any more, then ends the application. The open
-        /// windows are hidden meanwhile when hideWindows is set.
+        /// windows are hidden meanwhile when hideWindows is set. A patch check counts from the
+        /// moment its status is set to running, before its task sets the flag.
         /// </summary>
         public static void CloseFsoAfterAllChecksDone(bool hideWindows)
         {
@@ -141,7 +143,8 @@ namespace SelroVo.Helper
             }
 
             while (MyGlobals.TaskDbCheckRunning || MyGlobals.PatchCheckRunning || MyGlobals.ReleaseCheckRunning ||
-                   MyGlobals.FSNCheckRunning || MyGlobals.LicenseCheckRunning || MyGlobals.DbAvailableCheckRunning)
+                   MyGlobals.FSNCheckRunning || MyGlobals.LicenseCheckRunning || MyGlobals.DbAvailableCheckRunning ||
+                   Functions.GetZenneliaCuManagementInt(Constants.RegItemPatchStatus) == (int) CheckStatus.Runnung)
             {
                 Application.DoEvents();
                 Thread.Sleep(100);
