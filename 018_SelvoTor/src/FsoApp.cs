@@ -152,6 +152,10 @@ namespace SelvoTor
             if (ShowFsoStartForm(startConfig, startOption))
                 return;
 
+            // the demo licence is written when none is installed
+            if(!LicenseInstalled())
+                return;
+
             // if release not exists
             if(!EnsureReleaseInstalled(releaseFolder))
                 return;

@@ -58,7 +58,7 @@ namespace Zennelia.Tests.Programs
             // /teamviewer: the download stand-in has no TeamViewer, the program says so. (/database
             // needs the connection list the database check of a normal start makes.)
             Installed();
-            using (new DemoLicence())
+            using (new NoLicence())
             {
                 Assert.True(Shows(option, window));
             }
@@ -77,9 +77,10 @@ namespace Zennelia.Tests.Programs
         {
             Installed();
             Write(Path.Combine(_root, "machine/LocalMachine", Company, "globals/directories"), ("InstallPath", Path.Combine(_root, "inst")));
-            using (new DemoLicence())
+            using (new NoLicence())
             {
                 Assert.True(Shows("", "Neues Release installieren"));
+                Assert.True(LicenseFunctions.ZenneliaSystemLicenseExists());
             }
         }
 
@@ -147,8 +148,10 @@ namespace Zennelia.Tests.Programs
             Directory.Delete(ReleaseFolder, true);
 
             object installed = null;
-            using (new DemoLicence())
+            using (new NoLicence())
             {
+                // the start's licence step, as Main runs it before the release check
+                Assert.True((bool)FsoApp.GetMethod("LicenseInstalled", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
                 Closing(form =>
                 {
                     if (form is NextRelease next && next.Visible && !string.IsNullOrEmpty(next.NextReleaseName) && form.Tag == null)
@@ -334,27 +337,34 @@ namespace Zennelia.Tests.Programs
         }
 
         /// <summary>
-        /// NextRelease reads the system licence and ends the program without one: the program's own
-        /// demo licence (no licensed program) is installed while there is none.
+        /// A machine without a system licence: an installed one is put aside and comes back on
+        /// Dispose, the one a run writes goes.
         /// </summary>
-        private sealed class DemoLicence : IDisposable
+        private sealed class NoLicence : IDisposable
         {
-            private readonly bool _made = !LicenseFunctions.ZenneliaSystemLicenseExists();
+            private readonly string _file = LicenseFunctions.SystemLicenseFilename();
+            private readonly string _aside = Path.GetTempFileName();
+            private readonly bool _installed = LicenseFunctions.ZenneliaSystemLicenseExists();
 
-            public DemoLicence()
+            public NoLicence()
             {
-                if (_made)
+                if (_installed)
                 {
-                    LicenseFunctions.CreateAndInstallDemoLicence();
+                    File.Copy(_file, _aside, true);
                 }
+
+                File.Delete(_file);
             }
 
             public void Dispose()
             {
-                if (_made)
+                File.Delete(_file);
+                if (_installed)
                 {
-                    File.Delete(LicenseFunctions.SystemLicenseFilename());
+                    File.Copy(_aside, _file);
                 }
+
+                File.Delete(_aside);
             }
         }
 
