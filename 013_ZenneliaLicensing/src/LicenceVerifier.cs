@@ -719,12 +719,6 @@ namespace Zennelia.Licensing
             _messageHistory = new List<ResultDetails>();
             LicenceMethodsToRelease = new List<ILicence>();
             var result = new LicenceCheckResults();
-            // Feature and program keys are added to the release list before any checker runs,
-            // whatever the outcome. Later feature checks for these keys then return Granted
-            // without asking again.
-            AdditionalKeysToRelease.AddRange(featKeys.Where(c => !AdditionalKeysToRelease.Contains(c)));
-            AdditionalKeysToRelease.AddRange(prgkeys.Where(c => !AdditionalKeysToRelease.Contains(c)));
-
             _dongleProgramkeys = new List<int>();
             _dongleFeatureKeys = new List<int>();
 
@@ -800,6 +794,11 @@ namespace Zennelia.Licensing
                     result.Message.TrimEnd('\r', '\n');
                 }
             }
+
+            // Only the feature and program keys a licence method granted go on the release list.
+            // Later feature checks for these keys then return Granted without asking again.
+            AdditionalKeysToRelease.AddRange(featKeys.Where(c => result.Results.TryGetValue(c, out var granted) && granted && !AdditionalKeysToRelease.Contains(c)));
+            AdditionalKeysToRelease.AddRange(prgkeys.Where(c => result.Results.TryGetValue(c, out var granted) && granted && !AdditionalKeysToRelease.Contains(c)));
 
             return result;
         }

@@ -76,12 +76,14 @@ namespace Zennelia.Tests.Licensing
         }
 
         [Fact]
-        public void J9_J10_FeatureWithoutLicenceIsDenied()
+        public void J8_J9_J10_FeatureWithoutLicenceIsDeniedAlsoAfterTheLicenceCheckRefusedIt()
         {
             NoLicence();
             using (var verifier = new LicenceVerifier(ProgramKey))
             {
+                Assert.DoesNotContain(true, verifier.AreLicenced(new List<int> { ProgramKey }, new List<int> { OptionKey }).Results.Values);
                 Assert.False(verifier.CheckFeatureLicense(IntPtr.Zero, ProgramKey, OptionKey));
+                Assert.False(verifier.CheckFeatureLicense(IntPtr.Zero, ProgramKey, ProgramKey));
 
                 var previous = SynchronizationContext.Current;
                 SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
