@@ -47,7 +47,9 @@ namespace Zennelia.InstallSync
 
             _lblStatus.ForeColor = result == Result.Error || result == Result.Fatal ? Color.Red
                 : result == Result.Warning ? Color.DarkOrange : SystemColors.ControlText;
-            _progressBar.Invalidate();
+            // painted now: the Syncer may sleep on this thread after reporting
+            _lblStatus.Refresh();
+            _progressBar.Refresh();
         }
     }
 }

@@ -56,6 +56,30 @@ namespace Zennelia.Tests.InstallSync
         }
 
         [Fact]
+        public void SecondSyncSkipsUnchangedPackagesAndFetchesAChangedOne()
+        {
+            var dir = NewSyncDir();
+            try
+            {
+                Sync("InstallSync", dir);
+                string patch = Path.Combine(dir, "R-2024-1/Patches/Patch_1.txt");
+                string served = File.ReadAllText(patch);
+                File.WriteAllText(patch, "changed");
+
+                var progress = Sync("InstallSync", dir);
+
+                Assert.Equal(served, File.ReadAllText(patch));
+                // the setup, Patch_2.txt and AddOn_1.txt
+                Assert.Equal(3, progress.Count(p => p.Item2 == "No different package found, skip download"));
+                Assert.Equal("Beendet", progress.Last().Item2);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
         public void MissingPatchIsReportedAsError()
         {
             var dir = NewSyncDir();

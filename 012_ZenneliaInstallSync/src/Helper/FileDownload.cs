@@ -5,12 +5,19 @@ using System.IO;
 namespace Zennelia.InstallSync.Helper
 {
     /// <summary>
-    /// Blocking downloads for the sync worker. A failed download leaves no file behind.
+    /// Blocking downloads for the sync worker. A failed download leaves no file behind; a package
+    /// whose local copy matches the server's .hash is not downloaded again.
     /// </summary>
     public static class FileDownload
     {
         public static void DownloadSingleFile(Uri uri, string localFile, bool checkMd5, bool ignoreError)
         {
+            if (checkMd5 && IsUnchanged(uri, localFile))
+            {
+                Logger.GetInstance().Log(Logger.LogType.INFO, "No different package found, skip download: " + uri);
+                return;
+            }
+
             if (!Download(uri, localFile, ignoreError))
             {
                 return;
@@ -34,7 +41,11 @@ namespace Zennelia.InstallSync.Helper
                     string localFile = Path.Combine(outDir, relPath);
                     Directory.CreateDirectory(Path.GetDirectoryName(localFile));
 
-                    if (!Download(uri, localFile, false))
+                    if (IsUnchanged(uri, localFile))
+                    {
+                        reportError(uri.ToString(), SyncProgress.SkipDownload);
+                    }
+                    else if (!Download(uri, localFile, false))
                     {
                         reportError(uri.ToString(), SyncProgress.FileNotFound);
                     }
@@ -51,6 +62,12 @@ namespace Zennelia.InstallSync.Helper
         public static void DownloadSingleFileWithProgress(Action<double, double> report, Action<string, SyncProgress> reportError,
             Uri uri, string localFile)
         {
+            if (IsUnchanged(uri, localFile))
+            {
+                reportError(uri.ToString(), SyncProgress.SkipDownload);
+                return;
+            }
+
             try
             {
                 using (ZenneliaHttpClient client = new ZenneliaHttpClient())
@@ -80,6 +97,11 @@ namespace Zennelia.InstallSync.Helper
                 Logger.GetInstance().Log(Logger.LogType.ERROR, uri + ": " + e.Message);
                 reportError(uri.ToString(), SyncProgress.FileNotFound);
             }
+        }
+
+        private static bool IsUnchanged(Uri uri, string localFile)
+        {
+            return File.Exists(localFile) && Common.Md5Matches(localFile, uri + ".hash", out _);
         }
 
         private static bool Download(Uri uri, string localFile, bool ignoreError)
