@@ -172,7 +172,7 @@ namespace JALDERO.DB.Base
 		public DataTable GetList()
 		{
 			CheckExist();
-			return MDb.Provider.GetTableListSelect(MTable.TableName);
+			return MDb.Provider.GetTableListSelect(@"SELECT * FROM " + MTable.TableName);
 		}
 
 		public DataTable GetList(string sel)

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Microsoft.Win32;
 using SelroVo;
 using SelroVo.Admin;
 using SelroVo.Enums;
+using SelroVo.IO;
 using SelroVo.Models;
 using Xunit;
 
@@ -79,6 +81,21 @@ namespace Zennelia.Tests.Admin
                     if (saved == null) { user.DeleteValue("BasePath", false); }
                     else { user.SetValue("BasePath", saved); }
                 }
+            }
+        }
+
+        [Fact]
+        public void CopyOfAReleaseTheInstallationCacheDoesNotHoldGivesUnsuccessfulAndCreatesNothing()
+        {
+            string release = "R-2099-" + Guid.NewGuid().ToString("N");
+            using (var folders = new TestFolders())
+            {
+                string target = Path.Combine(folders.Root, release);
+                Assert.Equal((int)AdminCommandResult.Unsuccessful,
+                             Commands.ExecuteCommandLineArgs(new[] { "-release", release, "-folder", target, "-copy" }));
+                Commands.IsAdmin = false;
+                Assert.False(Directory.Exists(target));
+                Assert.False(Directory.Exists(Path.Combine(Directories.GetInstallationCacheFolder(), release)));
             }
         }
 

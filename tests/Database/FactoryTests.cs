@@ -33,6 +33,7 @@ namespace Zennelia.Tests.Database
                     db.Control.UpdateRow(row);
                     Assert.Equal(8, db.Control.GetDBVersion());
                     Assert.Equal(1, db.Control.NumberOfRows());
+                    Assert.Equal("DB", db.Control.GetList().Rows[0]["Name"]);
                     Assert.Equal("DB", prov.GetTableListSelect("Name FROM Control", "Version = 8", "ORDER BY Name", 1).Rows[0]["Name"]);
                     db.Control.RemoveRow(row);
                     Assert.Equal(-1, db.Control.GetDBVersion());

@@ -130,13 +130,16 @@ namespace Zennelia.Tests.Programs
         }
 
         [Theory]
-        [InlineData("/installfrilopdf")]
-        [InlineData("/installedocfrilopdf")]
-        public void PrinterInstallationsReportAMissingSetupInTheExitCode(string option)
+        [InlineData("/installfrilopdf", "ZenneliaPDF.msi")]
+        [InlineData("/installedocfrilopdf", "eDoc.msi")]
+        public void PrinterInstallationsDownloadTheSetupAndReportTheFailedInstallerInTheExitCode(string option, string setup)
         {
-            // The printer setups are Windows installers the download stand-in does not serve.
+            // msiexec cannot start under Mono
             Installed();
+            string downloaded = Path.Combine(SelroVo.IO.Directories.GetZenneliaCachePath(), setup);
+            File.Delete(downloaded);
             Assert.Equal(1, Run(option));
+            Assert.True(File.Exists(downloaded));
         }
 
         [Fact]

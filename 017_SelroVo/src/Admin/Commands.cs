@@ -297,7 +297,9 @@ namespace SelroVo.Admin
 
         private static AdminCommandResult CopyRelease(string release, string folder, bool autoexec)
         {
-            if (string.IsNullOrEmpty(release) || string.IsNullOrEmpty(folder))
+            // only a release the installation cache holds is copied
+            if (string.IsNullOrEmpty(release) || string.IsNullOrEmpty(folder)
+                || !Directory.Exists(Path.Combine(Directories.GetInstallationCacheFolder(), release)))
             {
                 return AdminCommandResult.Unsuccessful;
             }
