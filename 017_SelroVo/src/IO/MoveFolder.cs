@@ -67,7 +67,12 @@ namespace SelroVo.IO
 
         private void Copy()
         {
-            string source = Directories.GetInstallationCacheFolder(_releaseName);
+            string source = Path.Combine(Directories.GetInstallationCacheFolder(), _releaseName);
+            if (!Directory.Exists(source))
+            {
+                throw new DirectoryNotFoundException(source);
+            }
+
             Directory.CreateDirectory(_releaseFolder);
             foreach (string entry in Directory.GetFileSystemEntries(source))
             {
