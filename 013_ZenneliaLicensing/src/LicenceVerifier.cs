@@ -797,8 +797,7 @@ namespace Zennelia.Licensing
 
             // Only the feature and program keys a licence method granted go on the release list.
             // Later feature checks for these keys then return Granted without asking again.
-            AdditionalKeysToRelease.AddRange(featKeys.Where(c => result.Results.TryGetValue(c, out var granted) && granted && !AdditionalKeysToRelease.Contains(c)));
-            AdditionalKeysToRelease.AddRange(prgkeys.Where(c => result.Results.TryGetValue(c, out var granted) && granted && !AdditionalKeysToRelease.Contains(c)));
+            AdditionalKeysToRelease.AddRange(featKeys.Concat(prgkeys).Where(c => result.Results.TryGetValue(c, out var granted) && granted && !AdditionalKeysToRelease.Contains(c)));
 
             return result;
         }

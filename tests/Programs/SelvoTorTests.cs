@@ -346,28 +346,20 @@ namespace Zennelia.Tests.Programs
         private sealed class NoLicence : IDisposable
         {
             private readonly string _file = LicenseFunctions.SystemLicenseFilename();
-            private readonly string _aside = Path.GetTempFileName();
-            private readonly bool _installed = LicenseFunctions.ZenneliaSystemLicenseExists();
+            private readonly byte[] _kept = LicenseFunctions.ZenneliaSystemLicenseExists() ? File.ReadAllBytes(LicenseFunctions.SystemLicenseFilename()) : null;
 
             public NoLicence()
             {
-                if (_installed)
-                {
-                    File.Copy(_file, _aside, true);
-                }
-
                 File.Delete(_file);
             }
 
             public void Dispose()
             {
                 File.Delete(_file);
-                if (_installed)
+                if (_kept != null)
                 {
-                    File.Copy(_aside, _file);
+                    File.WriteAllBytes(_file, _kept);
                 }
-
-                File.Delete(_aside);
             }
         }
 
