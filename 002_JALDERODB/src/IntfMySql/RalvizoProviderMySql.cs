@@ -98,7 +98,7 @@ namespace JALDERO.DB.IntfMySql
             {
                 var s = GetType(collName.DataType, collName.MaxLength);
                 cmdStr += collName.ColumnName + " " + s;
-                if (string.Compare(collName.ColumnName, "Id", StringComparison.OrdinalIgnoreCase) == 0)
+                if (autoId && string.Compare(collName.ColumnName, "Id", StringComparison.OrdinalIgnoreCase) == 0)
                     cmdStr += " AUTO_INCREMENT";
                 if (i < nCols - 1)
                     cmdStr += ",";
@@ -134,7 +134,7 @@ namespace JALDERO.DB.IntfMySql
                 }
                 catch (MySqlException er)
                 {
-                    throw new FLInterfaceException("ConnectionString='" + ConnectionString + "'", sel1, er);
+                    throw new FLInterfaceException("Database='" + DbName + "'", sel1, er);
                 }
             }
             return t;
@@ -290,7 +290,7 @@ namespace JALDERO.DB.IntfMySql
                 }
                 catch (Exception er)
                 {
-                    throw new FLInterfaceException("ConnectionString='" + ConnectionString + "'", cmdStr, er);
+                    throw new FLInterfaceException("Database='" + DbName + "'", cmdStr, er);
                 }
             }
             return true;
@@ -422,7 +422,7 @@ namespace JALDERO.DB.IntfMySql
                 }
                 catch (MySqlException er)
                 {
-                    throw new FLInterfaceException("ConnectionString='" + ConnectionString + "'", cmdStr, er);
+                    throw new FLInterfaceException("Database='" + DbName + "'", cmdStr, er);
                 }
             }
         }
@@ -440,7 +440,7 @@ namespace JALDERO.DB.IntfMySql
                 }
                 catch (MySqlException er)
                 {
-                    throw new FLInterfaceException("ConnectionString='" + ConnectionString + "'", sel, er);
+                    throw new FLInterfaceException("Database='" + DbName + "'", sel, er);
                 }
             }
             return t;
@@ -511,7 +511,7 @@ namespace JALDERO.DB.IntfMySql
                 }
                 catch (Exception er)
                 {
-                    throw new FLInterfaceException("ConnectionString='" + ConnectionString + "'", cnnStr, er);
+                    throw new FLInterfaceException("Database='" + DbName + "'", "Server='" + ServerName + "'", er);
                 }
             }
         }
@@ -530,7 +530,7 @@ namespace JALDERO.DB.IntfMySql
                 }
                 catch (Exception er)
                 {
-                    throw new FLInterfaceException("ConnectionString='" + ConnectionString + "'", cmdStr ,er);
+                    throw new FLInterfaceException("Database='" + DbName + "'", cmdStr ,er);
                 }
             }
             return true;
@@ -543,11 +543,12 @@ namespace JALDERO.DB.IntfMySql
                 try
                 {
                     conn.Open();
+                    if (cmd.Connection == null) cmd.Connection = conn;
                     cmd.ExecuteNonQuery();
                 }
                 catch (Exception er)
                 {
-                    throw new FLInterfaceException("ConnectionString='" + ConnectionString + "'",
+                    throw new FLInterfaceException("Database='" + DbName + "'",
                         cmd.CommandText, er);
                 }
             }
@@ -569,7 +570,7 @@ namespace JALDERO.DB.IntfMySql
                 }
                 catch (Exception er)
                 {
-                    throw new FLInterfaceException("ConnectionString='" + ConnectionString + "'", cmdStr ,er);
+                    throw new FLInterfaceException("Database='" + DbName + "'", cmdStr ,er);
                 }
             }
             return res;
