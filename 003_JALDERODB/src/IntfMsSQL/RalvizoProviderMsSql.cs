@@ -304,6 +304,18 @@ namespace JALDERO.DB.IntfMsSQL
                 return "'" + s + "'";
             }
 
+            var bytes = o as byte[];
+            if (bytes != null)
+            {
+                return "0x" + BitConverter.ToString(bytes).Replace("-", "");
+            }
+
+            var formattable = o as IFormattable;
+            if (formattable != null)
+            {
+                return formattable.ToString(null, CultureInfo.InvariantCulture);
+            }
+
             return o.ToString();
         }
 
