@@ -20,7 +20,7 @@ namespace JALDERO.DB.IntfSQL {
             MDateFormatterD = MCultureDE.DateTimeFormat;
 
 
-            MDateFormatterE.ShortDatePattern = "YYYY-MM-DD";
+            MDateFormatterE.ShortDatePattern = "yyyy-MM-dd";
             MDateFormatterE.DateSeparator = "/";
             MDateFormatterE.ShortTimePattern = "HH-mm-ss";
         }
