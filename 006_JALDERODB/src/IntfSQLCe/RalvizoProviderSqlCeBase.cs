@@ -152,7 +152,7 @@ namespace JALDERO.DB.IntfSQLCe {
                         cols = "*";
                     var data = new DataSet();
                     var sqlStr = "SELECT " + cols + " FROM " + tableName +
-                                 " WHERE " + key + " LIKE '" + (id ?? string.Empty).Replace("'", "''") + "';";
+                                 " WHERE " + key + " = '" + (id ?? string.Empty).Replace("'", "''") + "';";
                     Trace(sqlStr);
                     using (var da = NewAdapter(sqlStr, conn)) {
                         da.Fill(data);
@@ -190,6 +190,7 @@ namespace JALDERO.DB.IntfSQLCe {
                     }
                 } catch (Exception ex) {
                     Trace(ex.ToString());
+                    throw new FLInterfaceException(ex.ToString(), ex);
                 }
             }
             return null;
@@ -272,7 +273,7 @@ namespace JALDERO.DB.IntfSQLCe {
                 var idx = 0;
                 foreach (var o in table.Columns) {
                     var columnDesc = o.ToString();
-                    if (row.ItemArray[idx].GetType() != typeof (DBNull)) {
+                    if (row.ItemArray[idx].GetType() != typeof (DBNull) && !table.Columns[idx].AutoIncrement) {
                         if (count != 0) {
                             sqlStr += ",";
                         }
@@ -287,7 +288,7 @@ namespace JALDERO.DB.IntfSQLCe {
                 count = 0;
                 foreach (var o in table.Columns) {
                     var obj = row.ItemArray[idx];
-                    if (obj.GetType() != typeof (DBNull)) {
+                    if (obj.GetType() != typeof (DBNull) && !table.Columns[idx].AutoIncrement) {
                         if (count != 0) {
                             sqlStr += ",";
                         }
