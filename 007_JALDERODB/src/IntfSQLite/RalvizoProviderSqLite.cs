@@ -297,8 +297,9 @@ namespace JALDERO.DB.IntfSQLite
             foreach (var coll in table.Columns)
             {
                 // The column list and the value list must skip exactly the same columns, DBNull
-                // cells and autoincrement columns, or the values end up under the wrong columns.
-                if (row.ItemArray[index].GetType() != typeof(DBNull))
+                // cells, BLOB columns and autoincrement columns, or the values end up under the
+                // wrong columns.
+                if (CellValid(coll, row.ItemArray[index]))
                 {
                     var s = table.Columns[index].ToString();
                     Trace(s);
@@ -319,7 +320,7 @@ namespace JALDERO.DB.IntfSQLite
             i = 0;
             foreach (var o in row.ItemArray)
             {
-                if ((o.GetType() != typeof(DBNull)) && !table.Columns[index].AutoIncrement)
+                if (CellValid(table.Columns[index], o) && !table.Columns[index].AutoIncrement)
                 {
                     if (i != 0) mStr += ",";
                     mStr += Format(o.GetType(), o);
@@ -372,7 +373,7 @@ namespace JALDERO.DB.IntfSQLite
                 foreach (var coll in table.Columns)
                 {
                     var s = coll.ToString();
-                    if (row.ItemArray[index].GetType() != typeof(DBNull))
+                    if (CellValid(coll, row.ItemArray[index]))
                     {
                         if (i != 0) mStr += ",";
                         mStr += s;
@@ -386,7 +387,7 @@ namespace JALDERO.DB.IntfSQLite
                 foreach (var coll in table.Columns)
                 {
                     var o = row.ItemArray[index];
-                    if (o.GetType() != typeof(DBNull))
+                    if (CellValid(coll, o))
                     {
                         if (i != 0) mStr += ",";
                         mStr += Format(o.GetType(), o);
