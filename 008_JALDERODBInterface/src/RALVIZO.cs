@@ -680,7 +680,7 @@ namespace JALDERO.DB.Interface
 			IRalvizoProvider dbProvider = null;
 			string[] providerAssemblies = System.IO.Directory.GetFiles(Zennelia.Environment.ExePath, "FL.DB.Intf*.DLL");
 			object provName = FLSettings.Provider();
-			string assemblyName = GetProviderAssemblyName(name);
+			string assemblyName = GetProviderAssemblyName(Convert.ToString(provName).ToLower());
 			foreach (string _ in providerAssemblies)
 			{
 				Type[] typs = Assembly.Load(assemblyName).GetTypes();
