@@ -130,10 +130,10 @@ namespace JALDERO.DB.IntfMySql
                 var rt = GetType(c.DataType, c.MaxLength);
 
                 cmds += c.ColumnName + " " + rt;
-                // Any column named Id, in any letter case, is given AUTO_INCREMENT. MySQL requires
-                // such a column to be a key, so the create fails when autoId is false and nothing
-                // else indexes Id.
-                if (string.Compare(c.ColumnName, "Id", StringComparison.OrdinalIgnoreCase) == 0)
+                // A column named Id, in any letter case, is given AUTO_INCREMENT when autoId is set.
+                // MySQL requires such a column to be a key, which the PRIMARY KEY (Id) clause
+                // below supplies.
+                if (autoId && string.Compare(c.ColumnName, "Id", StringComparison.OrdinalIgnoreCase) == 0)
                    cmds += " AUTO_INCREMENT";
 
                 // Columns are joined with commas; the last one has no trailing comma because the
@@ -178,9 +178,9 @@ namespace JALDERO.DB.IntfMySql
                 }
                 catch (MySqlException ex)
                 {
-                    // The connection string, which includes the password, is copied into the
+                    // The connection string, without the password, is copied into the
                     // exception message.
-                    throw new FLInterfaceException("ConnectionString='" + ConnectionString + "'", cmds, ex);
+                    throw new FLInterfaceException("ConnectionString='" + ConnectionStringForMessage() + "'", cmds, ex);
                 }
             }
             return dbT;
@@ -327,6 +327,13 @@ namespace JALDERO.DB.IntfMySql
             // MySQL converts implicitly.
             string cond = key + " = '" + EscapeValue(row[key]) + "'";
             UpdateTableRows(table, row, cond);
+        }
+
+        private string ConnectionStringForMessage()
+        {
+            var mbuild = new MySqlConnectionStringBuilder(ConnectionString);
+            mbuild.Remove("password");
+            return mbuild.ToString();
         }
 
         private static string EscapeValue(object value)
@@ -497,7 +504,7 @@ namespace JALDERO.DB.IntfMySql
                 }
                 catch (MySqlException ex)
                 {
-                    throw new FLInterfaceException("ConnectionString='" + ConnectionString + "'", cmds, ex);
+                    throw new FLInterfaceException("ConnectionString='" + ConnectionStringForMessage() + "'", cmds, ex);
                 }
             }
         }
@@ -517,7 +524,7 @@ namespace JALDERO.DB.IntfMySql
                 }
                 catch (MySqlException ex)
                 {
-                    throw new FLInterfaceException("ConnectionString='" + ConnectionString + "'", sel, ex);
+                    throw new FLInterfaceException("ConnectionString='" + ConnectionStringForMessage() + "'", sel, ex);
                 }
             }
             return dataset;
@@ -595,9 +602,7 @@ namespace JALDERO.DB.IntfMySql
                 }
                 catch (Exception ex)
                 {
-                    // cs is passed in the command-text slot of the exception, so the message
-                    // carries both connection strings.
-                    throw new FLInterfaceException("ConnectionString='" + ConnectionString + "'", cs, ex);
+                    throw new FLInterfaceException("ConnectionString='" + ConnectionStringForMessage() + "'", "Server='" + ServerName + "'", ex);
                 }
             }
         }
@@ -617,7 +622,7 @@ namespace JALDERO.DB.IntfMySql
                 }
                 catch (Exception ex)
                 {
-                    throw new FLInterfaceException("ConnectionString='" + ConnectionString + "'", cmdStr, ex);
+                    throw new FLInterfaceException("ConnectionString='" + ConnectionStringForMessage() + "'", cmdStr, ex);
                 }
             }
             return true;
@@ -636,7 +641,7 @@ namespace JALDERO.DB.IntfMySql
                 }
                 catch (Exception ex)
                 {
-                    throw new FLInterfaceException("ConnectionString='" + ConnectionString + "'", cmd.CommandText, ex);
+                    throw new FLInterfaceException("ConnectionString='" + ConnectionStringForMessage() + "'", cmd.CommandText, ex);
                 }
             }
         }
@@ -658,7 +663,7 @@ namespace JALDERO.DB.IntfMySql
                 }
                 catch (Exception ex)
                 {
-                    throw new FLInterfaceException("ConnectionString='" + ConnectionString + "'", cmdStr, ex);
+                    throw new FLInterfaceException("ConnectionString='" + ConnectionStringForMessage() + "'", cmdStr, ex);
                 }
             }
             return res;
