@@ -186,7 +186,7 @@ namespace JALDERO.DB.IntfSQLBase
         /// <summary>
         /// Returns 0 when no matching column exists. The lookup is not limited to one schema, so a
         /// table with the same name in another database can supply the row. A NULL maximum length,
-        /// as on non-character columns, makes Convert.ToInt32 return 0.
+        /// as on non-character columns, also returns 0.
         /// </summary>
         public override int GetColumnSize(string tableName, string columnName)
         {
@@ -194,7 +194,7 @@ namespace JALDERO.DB.IntfSQLBase
             var table = GetTableRow(cmdStr);
             if (table == null)
                 return 0;
-            return Convert.ToInt32(table["CHARACTER_MAXIMUM_LENGTH"]);
+            return table["CHARACTER_MAXIMUM_LENGTH"] is DBNull ? 0 : Convert.ToInt32(table["CHARACTER_MAXIMUM_LENGTH"]);
         }
     }
 }
