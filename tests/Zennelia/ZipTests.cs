@@ -32,6 +32,9 @@ namespace Zennelia.Tests
                 Assert.Equal("alpha", File.ReadAllText(Path.Combine(outFile, "a.txt")));
                 // The temporary folder named after the archive is gone again.
                 Assert.False(Directory.Exists(Path.Combine(source, "file")));
+                // A folder that already bears the archive's name is left as it was.
+                compressor.CreateArchive(Path.Combine(source, "a.txt"), Path.Combine(folders.Root, "sub.zip"));
+                Assert.Equal("beta", File.ReadAllText(Path.Combine(source, "sub", "b.txt")));
             }
         }
 

@@ -46,9 +46,13 @@ namespace Zennelia.FileSystem.Compression
                 return;
             }
             var tempDirectoryPath = Path.Combine(fileInfo.DirectoryName, destinationArchiveFileName);
+            if (Directory.Exists(tempDirectoryPath))
+            {
+                tempDirectoryPath = Path.Combine(fileInfo.DirectoryName, destinationArchiveFileName + "_" + Guid.NewGuid().ToString("N"));
+            }
             var tempDirectory = Directory.CreateDirectory(tempDirectoryPath);
-            // The copy is not set to overwrite, so it throws if the file is already in a reused
-            // temp folder.
+            // The copy is not set to overwrite. The temp folder is always newly created, so it
+            // holds no earlier copy of the file.
             System.IO.File.Copy(sourcePath, Path.Combine(tempDirectoryPath, fileName));
             CreateArchiveFromDirectory(tempDirectoryPath, destinationPath);
 
