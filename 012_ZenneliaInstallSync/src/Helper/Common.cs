@@ -116,7 +116,7 @@ namespace Zennelia.InstallSync.Helper
                     ServicePointManager.SecurityProtocol = protocol;
                     WebRequest request = WebRequest.Create(address);
                     request.Timeout = 2000;
-                    request.GetResponse();
+                    using (request.GetResponse()) { }
                     dict.Add(protocol, true);
                 }
                 catch
