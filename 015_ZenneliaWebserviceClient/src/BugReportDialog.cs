@@ -39,6 +39,7 @@ namespace Zennelia.Webservice.Client
         /// </summary>
         private readonly List<KeyValuePair<string, string>> _addAdditionalInfoTexts = new List<KeyValuePair<string, string>>();
         private List<BugReportAction> _bugReportActions;
+        private Task _additionalDataTask;
         #endregion
 
         #region Constructors
@@ -191,7 +192,7 @@ namespace Zennelia.Webservice.Client
         {
             // _bugReportActions is created inside this task, so it stays null until the task runs.
             // AppendAdditionalInfo checks for null for that reason.
-            Task.Run(() =>
+            _additionalDataTask = Task.Run(() =>
             {
                 var cData = CustomerData.GetAdditionalCustomerInfo();
                 _bugReportActions = new List<BugReportAction>();
@@ -211,7 +212,8 @@ namespace Zennelia.Webservice.Client
                 AddZenneliaPaths();
                 AddMonitorInfo();
                 AddGraphicsInfo();
-            }).ContinueWith((c) =>
+            });
+            _additionalDataTask.ContinueWith((c) =>
             {
 
                 // ContinueWith runs on a pool thread even when the task faulted. Invoke moves
@@ -743,9 +745,21 @@ namespace Zennelia.Webservice.Client
 
         private void AddBugreportActions()
         {
-            foreach (var actionMessage in _bugReportActions)
+            try
             {
-                _bugReporter.AddActionText(actionMessage.Title, actionMessage.Message);
+                _additionalDataTask?.Wait();
+            }
+            catch (AggregateException)
+            {
+                // the collected data may be incomplete
+            }
+
+            if (_bugReportActions != null)
+            {
+                foreach (var actionMessage in _bugReportActions)
+                {
+                    _bugReporter.AddActionText(actionMessage.Title, actionMessage.Message);
+                }
             }
 
             foreach (var actionMessage in _addAdditionalInfoTexts)
