@@ -51,8 +51,8 @@ namespace SelroVo.Database
 
         internal const string DbInternalNameCrossSections = "FRILOCROSSSECTIONS";
         internal const string DbInternalNameLoadLibDin = "FLLOADLIBDIN";
-        internal const string DbInternalNameLoadLibBs = "FLLOADLIBOENORM";
-        internal const string DbInternalNameLoadLibOenorm = "FLLOADLIBBS";
+        internal const string DbInternalNameLoadLibBs = "FLLOADLIBBS";
+        internal const string DbInternalNameLoadLibOenorm = "FLLOADLIBOENORM";
 
         public const string SqliteFileExtension = ".LITE";
 
