@@ -594,6 +594,10 @@ namespace SelroVo.Database
 			{
 				return new List<DatabaseInfo>();
 			}
+			finally
+			{
+				reader.Close();
+			}
 
 			return databases;
 		}
