@@ -330,6 +330,12 @@ namespace SelroVo.Dialogs
                 MessageBox.Show(Resources.ServerAdressMissing);
                 return;
             }
+            int port;
+            if (!int.TryParse(txServerPort.Text, out port))
+            {
+                txServerPort.Focus();
+                return;
+            }
             if (!_editMode)
             {
                 var connectionsDatabases = XmlFunctions.ReadConnectionsAndDatabasesFromXml();
@@ -405,7 +411,7 @@ namespace SelroVo.Dialogs
             NewConnection.User = txUserName.Text;
             NewConnection.Password = txPassword.Text;
             NewConnection.Path2Db = txDatabaseFolder.Text;
-            NewConnection.Port = Convert.ToInt32(txServerPort.Text);
+            NewConnection.Port = port;
 
             this.DialogResult = DialogResult.OK;
             Close();
@@ -436,7 +442,14 @@ namespace SelroVo.Dialogs
                 this.cbConnections.Items.Remove(itemToDelete);
 
             XmlFunctions.DeleteConnection(this._currentConnection.Guid, this, false);
-            this.cbConnections.SelectedIndex = 0;
+            if (this.cbConnections.Items.Count > 0)
+                this.cbConnections.SelectedIndex = 0;
+            else
+            {
+                this._currentConnection = null;
+                this._btnDelete.Visible = false;
+                this.SetDialogValues(null);
+            }
         }
 
         private void _btnSelectPath_Click(object sender, EventArgs e)
