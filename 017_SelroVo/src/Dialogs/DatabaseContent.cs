@@ -319,12 +319,15 @@ namespace SelroVo.Dialogs
                 .Select(c => c.RowIndex)
                 .Distinct();
 
-            var selectedGuids = DGVData.Rows.Cast<DataGridViewRow>()
+            var selectedRows = DGVData.Rows.Cast<DataGridViewRow>()
                     .Where(c => selectedRowIndexes.Contains(c.Index))
-                    .Select(c => c.Cells[ColGuidFromDb].Value.ToString());
+                    .ToList();
 
-            foreach (var projectGuid in selectedGuids)
+            foreach (var selectedRow in selectedRows)
             {
+                var projectGuid = selectedRow.Cells[ColGuidFromDb].Value.ToString();
+                path = GetFullPath(selectedRow, true);
+
                 // Each entry is removed from the database before the disk prompts, so declining
                 // any of them still leaves the entry deleted. The folder on disk is only removed
                 // after three confirmations.
@@ -432,10 +435,10 @@ namespace SelroVo.Dialogs
                 // Matching is exact and case-sensitive on the hidden original values, not on the
                 // visible cells.
                 if (serverNameDbX == serverNameDb)
-                    currentRow.Cells[ColServerFromDb].Value = serverNameValue;
+                    currentRow.Cells[ColServer].Value = serverNameValue;
 
                 if (shareNameDbX == shareNameDb)
-                    currentRow.Cells[ColShareFromDb].Value = shareNameValue;
+                    currentRow.Cells[ColShare].Value = shareNameValue;
             }
 
             // Here the check runs on the UI thread, so Invoke in the handlers runs inline.
@@ -501,7 +504,7 @@ namespace SelroVo.Dialogs
             }
             else
             {
-                server += "//";
+                server = "\\\\" + row.Cells[ColServer].Value + "\\" + server;
             }
 
             var folder = Path.Combine(server, path);
@@ -511,7 +514,16 @@ namespace SelroVo.Dialogs
 
         private void ShowFoldersAndFiles(string folder)
         {
-            var directories = Directory.GetDirectories(folder);
+            string[] directories;
+            try
+            {
+                directories = Directory.GetDirectories(folder);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, ex.Message);
+                return;
+            }
             var t = new DataTable();
             t.Columns.Add("Projekt");
             t.Columns.Add("GUID");
