@@ -74,7 +74,7 @@ namespace SelroVo.Dialogs
             if (dialogResult == DialogResult.OK)
             {
                 // A rejected folder empties the box and disables OK; OK is enabled again only by
-                // picking a valid folder here.
+                // picking a valid folder here while the layout folder is valid too.
                 bool isValidFolder = IO.Directories.IsValidWorkdingDir(folderBrowserDialog.SelectedPath);
                 if (!isValidFolder)
                 {
@@ -86,7 +86,7 @@ namespace SelroVo.Dialogs
                     txWorkFolder.Text = folderBrowserDialog.SelectedPath;
                 }
 
-                cmdOK.Enabled = isValidFolder;
+                cmdOK.Enabled = isValidFolder && txLayoutFolder.Text != Resources.RootPathNotAllowed;
             }
         }
 
@@ -103,6 +103,8 @@ namespace SelroVo.Dialogs
             txLayoutFolder.Text = foderIsNotValid ? Resources.RootPathNotAllowed : folderBrowserDialog.SelectedPath;
 
             if (!foderIsNotValid) { txLayoutFolder.Text = Zennelia.Network.UNCPath.GetFromPath(folderBrowserDialog.SelectedPath); }
+
+            cmdOK.Enabled = !foderIsNotValid && !String.IsNullOrEmpty(txWorkFolder.Text);
         }
 
         private void CmdOK_Click(object sender, EventArgs e)
