@@ -154,6 +154,7 @@ namespace SelroVo.Dialogs
                 System.Windows.Forms.MessageBox.Show(Properties.Resources.PathNotSetInstallationCancelled);
                 DialogResult = DialogResult.Cancel;
                 Close();
+                return;
             }
 
             if (!Registry.Settings.GetInternalStatus() && !CheckProcess.CheckAllClosed(this))
@@ -395,6 +396,7 @@ namespace SelroVo.Dialogs
             if (_patchFilesCount == 0)
             {
                 _patchesChecked = true;   
+                _actionBusy = false;
                 return;  
             }
 
@@ -1518,6 +1520,7 @@ namespace SelroVo.Dialogs
             string[] registryItems = action.Description.Split('%');
             if (registryItems.Length != 3)
             {
+                _actionBusy = false;
                 return;
             }
 
@@ -1567,8 +1570,10 @@ namespace SelroVo.Dialogs
                             message += Environment.NewLine + _lastmessage;
                         }
 
+                        System.Windows.Forms.MessageBox.Show(this, message);
                         DialogResult = DialogResult.Abort;
                         Close();
+                        return;
                     }
                 }
 
