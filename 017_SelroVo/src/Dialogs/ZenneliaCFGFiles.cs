@@ -230,7 +230,10 @@ namespace SelroVo.Dialogs
 					Close ();
 					break;
 				case Keys.Delete:
-					this.DeleteFiles ();
+					if ( !txFilter.Focused )
+					{
+						this.DeleteFiles ();
+					}
 					break;
 			}
 		}
