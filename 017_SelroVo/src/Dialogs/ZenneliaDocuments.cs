@@ -160,6 +160,10 @@ namespace SelroVo.Dialogs
 				// Fields are file name;description, with "<br>" turned into line breaks. The text
 				// filter matches the description ignoring case.
 				var cols = line.Replace ( "<br>" , Environment.NewLine ).Split ( ';' );
+				if ( cols.Length < 2 )
+				{
+					continue;
+				}
 				if ( !string.IsNullOrEmpty ( filter ) && !cols[1].ToLowerInvariant ().Contains ( filter.ToLowerInvariant () ) )
 				{
 					continue;
