@@ -383,7 +383,7 @@ namespace SelroVo.Installation
         {
             try
             {
-                string msiAppVersionString = Assembly.GetExecutingAssembly().GetName().Version
+                string msiAppVersionString = AssemblyName.GetAssemblyName(Assembly.GetExecutingAssembly().Location).Version
                     .ToString();
                 if (string.IsNullOrEmpty(msiAppVersionString))
                 {
