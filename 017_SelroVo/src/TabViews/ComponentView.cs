@@ -89,9 +89,9 @@ namespace SelroVo.TabViews
             // only when the row repaints.
             var point = DGVComponents.PointToClient(new System.Drawing.Point(Cursor.Position.X, Cursor.Position.Y));
             DataGridView.HitTestInfo hitTest = DGVComponents.HitTest(point.X, point.Y);
-            var icon = System.Drawing.Icon.FromHandle(hitTest.RowIndex == e.RowIndex && hitTest.ColumnIndex == -1
-                ? Resources.delete_hover.GetHicon()
-                : Resources.delete1.GetHicon());
+            System.Drawing.Bitmap icon = hitTest.RowIndex == e.RowIndex && hitTest.ColumnIndex == -1
+                ? Resources.delete_hover
+                : Resources.delete1;
             System.Drawing.Graphics g = e.Graphics;
 
             // Center the image inside the headers cell
@@ -104,7 +104,8 @@ namespace SelroVo.TabViews
             var rect = new System.Drawing.Rectangle(x, y, imageWidth, imageHeight);
 
             // Draw the image inside row header
-            g.DrawIcon(icon, rect);
+            g.DrawImage(icon, rect);
+            icon.Dispose();
         }
 
         /// <summary>
