@@ -643,7 +643,7 @@ namespace SelroVo.TabViews
                 {
                     Invoke(new MethodInvoker(() =>
                     {
-                        AddMessage("Report erfolgreich gesendet");
+                        AddMessage(args.Error == null ? "Report erfolgreich gesendet" : "Report konnte nicht gesendet werden: " + args.Error.Message);
                         _loadingWindow.Loading = false;
                         _loadingWindow.Visible = false;
                     }));
