@@ -150,7 +150,8 @@ namespace SelroVo.TabViews
                     DGVData.CurrentCell.Value = uncPath;
                     break;
                 case EActionType.PathUser:
-                    path = Zennelia.Network.UNCPath.GetFromPath(path);
+                    var uncUserPath = Zennelia.Network.UNCPath.GetFromPath(path);
+                    path = string.IsNullOrEmpty(uncUserPath) && Proxy.PathIsNetworkPath(path) ? path : uncUserPath;
                     Functions.SetRegValue("Software\\Valsatec + Beldevan GmbH\\Globals\\Directories", "UserPath", RegistryHive.CurrentUser, path, true);
 
                     break;
