@@ -193,7 +193,7 @@ namespace JALDERO.DB.IntfSQLBase
             var cmd = "select COLUMN_NAME, CHARACTER_MAXIMUM_LENGTH from information_schema.columns where table_name = '" + tableName +
                          "' AND COLUMN_NAME = '" + columnName + "'";
             DataRow r = GetTableRow(cmd);
-            if (r == null)
+            if (r == null || r["CHARACTER_MAXIMUM_LENGTH"] is DBNull)
                 return 0;
             return Convert.ToInt32(r["CHARACTER_MAXIMUM_LENGTH"]);
         }

@@ -182,7 +182,7 @@ namespace JALDERO.DB.IntfSQLBase
         {
             string command = @"select COLUMN_NAME, CHARACTER_MAXIMUM_LENGTH from information_schema.columns where table_name = '" + EscapeLiteral(tableName) + "' AND COLUMN_NAME = '" + EscapeLiteral(columnName) + "'";
             var row = GetTableRow(command);
-            return row == null ? 0 : Convert.ToInt32(row["CHARACTER_MAXIMUM_LENGTH"]);
+            return row == null || row["CHARACTER_MAXIMUM_LENGTH"] is DBNull ? 0 : Convert.ToInt32(row["CHARACTER_MAXIMUM_LENGTH"]);
         }
     }
 }

@@ -154,7 +154,7 @@ namespace JALDERO.DB.IntfSQLBase {
                       (tableName ?? string.Empty).Replace("'", "''") + "' AND COLUMN_NAME = '" +
                       (columnName ?? string.Empty).Replace("'", "''") + "'";
             var row = GetTableRow(sel);
-            return row == null ? 0 : Convert.ToInt32(row["CHARACTER_MAXIMUM_LENGTH"]);
+            return row == null || row["CHARACTER_MAXIMUM_LENGTH"] is DBNull ? 0 : Convert.ToInt32(row["CHARACTER_MAXIMUM_LENGTH"]);
         }
 
     }

@@ -794,7 +794,7 @@ namespace JALDERO.DB.IntfFirebird4
         {
             var qry = "select f.rdb$relation_name, f.rdb$field_name, fld.rdb$character_length as CHARACTER_MAXIMUM_LENGTH from rdb$relation_fields f join rdb$relations r on f.rdb$relation_name = r.rdb$relation_name and r.rdb$view_blr is null and (r.rdb$system_flag is null or r.rdb$system_flag = 0) join rdb$fields fld on fld.rdb$field_name = f.rdb$field_source WHERE f.rdb$relation_name='" + tableName.ToUpper().Replace("'", "''") + "' AND f.rdb$field_name = '" + columnName.ToUpper().Replace("'", "''") + "'";
             var row = GetTableRow(qry);
-            if (row == null)
+            if (row == null || row["CHARACTER_MAXIMUM_LENGTH"] is DBNull)
                 return 0;
             else
                 return Convert.ToInt32(row["CHARACTER_MAXIMUM_LENGTH"]);

@@ -141,7 +141,7 @@ namespace JALDERO.DB.IntfSQLBase
             string str = "select COLUMN_NAME, CHARACTER_MAXIMUM_LENGTH from information_schema.columns where table_name = '" + tableName?.Replace("'", "''") + "' AND COLUMN_NAME = '" + columnName?.Replace("'", "''") + "'";
             DataRow row = GetTableRow(str);
             // A column that is not found reports size 0 rather than throwing.
-            if (row == null) return 0;
+            if (row == null || row["CHARACTER_MAXIMUM_LENGTH"] is DBNull) return 0;
             return Convert.ToInt32(row["CHARACTER_MAXIMUM_LENGTH"]);
         }
     }
