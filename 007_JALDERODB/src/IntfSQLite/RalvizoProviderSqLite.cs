@@ -605,6 +605,7 @@ namespace JALDERO.DB.IntfSQLite
                 catch (Exception e)
                 {
                     Trace(e.ToString());
+                    throw new FLInterfaceException(e.ToString(),  e);
                 }
             }
             return null;

@@ -312,6 +312,10 @@ namespace JALDERO.DB.IntfFirebird4
 			{
 				return Convert.ToString(o, _mNumberInfo);
 			}
+			if (t == typeof(byte[]))
+			{
+				return "x'" + BitConverter.ToString((byte[])o).Replace("-", "") + "'";
+			}
 			if (t == MIntegerType)
 			{
 				if (o is DBNull)
