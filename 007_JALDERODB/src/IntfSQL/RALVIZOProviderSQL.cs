@@ -29,7 +29,7 @@ namespace JALDERO.DB.IntfSQL
         {
             MDateFormatterD = MCultureDE.DateTimeFormat;
 
-            MDateFormatterE.ShortDatePattern = "YYYY-MM-DD"; ;
+            MDateFormatterE.ShortDatePattern = "yyyy-MM-dd"; ;
             MDateFormatterE.DateSeparator = "/";
 
             MDateFormatterE.ShortTimePattern = "HH-mm-ss";
