@@ -164,8 +164,10 @@ namespace Zennelia.Tests.Database
                 {
                     prov.CheckExist();
                     var t = new DataTable("Items");
+                    t.Columns.Add("Id", typeof(int));
                     t.Columns.Add("Name", typeof(string));
                     prov.CheckTableExist(t, false, null, new List<string>());
+                    Assert.Equal(0, prov.GetColumnSize("Items", "Id"));
                     Assert.False(prov.ColumnExists("Items", "Note"));
                     prov.AddTableColumn("Items", new ItemType { Name = "Note", DataType = typeof(string), MaxLength = 40 });
                     Assert.True(prov.ColumnExists("Items", "Note"));
