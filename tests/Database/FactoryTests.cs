@@ -11,7 +11,7 @@ namespace Zennelia.Tests.Database
 {
     public class FactoryTests
     {
-        // J1, J7, J9, J10, J12, J13 per provider: the list names the database, the factory loads the
+        // Per provider: the list names the database, the factory loads the
         // provider, FlDatabase creates it and its Control table, rows go in, change and go out.
         [Theory]
         [InlineData("sqlite")]
@@ -46,7 +46,7 @@ namespace Zennelia.Tests.Database
             }
         }
 
-        // J2: without Connections.XML the old serverList.XML is read.
+        // Without Connections.XML the old serverList.XML is read.
         [Fact]
         public void ServerListIsUsedWhenConnectionListIsMissing()
         {
@@ -61,7 +61,7 @@ namespace Zennelia.Tests.Database
             }
         }
 
-        // J3 + J5: the admin list names the databases of a type; NewProvider opens one of them.
+        // The admin list names the databases of a type; NewProvider opens one of them.
         [Fact]
         public void DatabasesOfAdminListGiveProviders()
         {
@@ -83,7 +83,7 @@ namespace Zennelia.Tests.Database
             }
         }
 
-        // J4: the user's connections.
+        // The user's connections.
         [Fact]
         public void ConnectionsOfUserList()
         {
@@ -95,7 +95,7 @@ namespace Zennelia.Tests.Database
             }
         }
 
-        // J6, J8, J16: a provider made by name checks its server and reports its version.
+        // A provider made by name checks its server and reports its version.
         [Theory]
         [InlineData("MariaDB", "127.0.0.1", 3306, "MariaDB")]
         [InlineData("Firebird4", "127.0.0.1", 3050, "3.")]
@@ -119,7 +119,7 @@ namespace Zennelia.Tests.Database
             }
         }
 
-        // J8 without a server: MS SQL Server can't run here, the provider stops at the connection.
+        // Without a server: MS SQL Server can't run here, the provider stops at the connection.
         [Fact]
         public void MsSqlWithoutServerIsNotUsable()
         {
@@ -128,7 +128,7 @@ namespace Zennelia.Tests.Database
             Assert.False(prov.CheckConnection());
         }
 
-        // J11: a DataSet goes in in bulk, with progress.
+        // A DataSet goes in in bulk, with progress.
         [Fact]
         public void AddTablesImportsDataSetWithProgress()
         {
@@ -153,7 +153,7 @@ namespace Zennelia.Tests.Database
             }
         }
 
-        // J14: columns are added and measured.
+        // Columns are added and measured.
         [Fact]
         public void ColumnsAreAddedAndSized()
         {
@@ -182,7 +182,7 @@ namespace Zennelia.Tests.Database
             }
         }
 
-        // J15: the trace goes to DBIntf.log in the temp folder.
+        // The trace goes to DBIntf.log in the temp folder.
         [Fact]
         public void TraceIsSavedAsXml()
         {
@@ -201,7 +201,7 @@ namespace Zennelia.Tests.Database
             }
         }
 
-        // J17: with nothing in the registry the settings give the code's defaults.
+        // With nothing in the registry the settings give the code's defaults.
         [Fact]
         public void SettingsDefaults()
         {

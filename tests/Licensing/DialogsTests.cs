@@ -20,7 +20,7 @@ namespace Zennelia.Tests.Licensing
         }
 
         [Fact]
-        public void J16_LocalLicencesOverviewShowsTheServersEmptyLists()
+        public void LocalLicencesOverviewShowsTheServersEmptyLists()
         {
             DemoLicence();
             using (var overview = new LocalLicencesOverview())
@@ -37,7 +37,7 @@ namespace Zennelia.Tests.Licensing
         }
 
         [Fact]
-        public void J17_DongleSingleLicenceInformationListsProgramsOfTheSelection()
+        public void DongleSingleLicenceInformationListsProgramsOfTheSelection()
         {
             var devices = new List<KeyValuePair<string, List<string>>> { new KeyValuePair<string, List<string>>("Dongle 1", new List<string> { "TestPrg" }) };
             var singles = new List<KeyValuePair<string, List<string>>> { new KeyValuePair<string, List<string>>("Workplace 1", new List<string> { "TestPrg", "TestOption" }) };
@@ -53,7 +53,7 @@ namespace Zennelia.Tests.Licensing
         }
 
         [Fact]
-        public void J18_FeatureDemoWindowShowsTheTimeLeft()
+        public void FeatureDemoWindowShowsTheTimeLeft()
         {
             using (var window = new FeatureDemoWindow("TestOption", TimeSpan.FromHours(50)))
             {
@@ -63,7 +63,7 @@ namespace Zennelia.Tests.Licensing
         }
 
         [Fact]
-        public void J20_InvalidatedDialogClosesOnlyWhenRevalidated()
+        public void InvalidatedDialogClosesOnlyWhenRevalidated()
         {
             using (var dialog = new InvalidatedDialogForm("removed"))
             {

@@ -18,7 +18,7 @@ namespace Zennelia.Tests.Licensing
     public class LicenceVerifierTests
     {
         [Fact]
-        public void J1_J2_J3_J4_J5_J11_WithoutLicenceFileNothingIsLicensed()
+        public void WithoutLicenceFileNothingIsLicensed()
         {
             NoLicence();
             using (var verifier = new LicenceVerifier(ProgramKey))
@@ -34,7 +34,7 @@ namespace Zennelia.Tests.Licensing
         }
 
         [Fact]
-        public void J6_CheckAsyncIsDeniedByTheLicenceServer()
+        public void CheckAsyncIsDeniedByTheLicenceServer()
         {
             DemoLicence();
             using (var verifier = new LicenceVerifier(ProgramKey))
@@ -53,9 +53,9 @@ namespace Zennelia.Tests.Licensing
         }
 
         [Fact]
-        public void J13_J14_NoDongleWasPulledAndDisposeEndsTheChecks()
+        public void NoDongleWasPulledAndDisposeEndsTheChecks()
         {
-            // J7 (IsLicenced) holds the WPF wait window in its body, which Mono cannot load.
+            // IsLicenced holds the WPF wait window in its body, which Mono cannot load.
             DemoLicence();
             var verifier = new LicenceVerifier(ProgramKey);
             Assert.Equal(DialogResult.OK, verifier.ShowInvalidatedDialog(IntPtr.Zero));
@@ -64,7 +64,7 @@ namespace Zennelia.Tests.Licensing
         }
 
         [Fact]
-        public void J8_AreLicencedRefusesEveryKey()
+        public void AreLicencedRefusesEveryKey()
         {
             DemoLicence();
             using (var verifier = new LicenceVerifier(ProgramKey))
@@ -76,7 +76,7 @@ namespace Zennelia.Tests.Licensing
         }
 
         [Fact]
-        public void J8_J9_J10_FeatureWithoutLicenceIsDeniedAlsoAfterTheLicenceCheckRefusedIt()
+        public void FeatureWithoutLicenceIsDeniedAlsoAfterTheLicenceCheckRefusedIt()
         {
             NoLicence();
             using (var verifier = new LicenceVerifier(ProgramKey))
@@ -109,7 +109,7 @@ namespace Zennelia.Tests.Licensing
         }
 
         [Fact]
-        public void J10_DemoLicenceGivesFeaturesAsDemo()
+        public void DemoLicenceGivesFeaturesAsDemo()
         {
             DemoLicence();
             using (var verifier = new LicenceVerifier(ProgramKey))
@@ -121,7 +121,7 @@ namespace Zennelia.Tests.Licensing
         }
 
         [Fact]
-        public void J14_ReleaseReachesTheLicenceServer()
+        public void ReleaseReachesTheLicenceServer()
         {
             DemoLicence();
             using (var verifier = new LicenceVerifier(ProgramKey))
