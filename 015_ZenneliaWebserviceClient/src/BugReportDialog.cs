@@ -264,12 +264,12 @@ namespace Zennelia.Webservice.Client
 
         private void AddRamInfo()
         {
-            var pmi = new ComputerInfo();
+            var computerInfo = new ComputerInfo();
 
-            _bugReportActions.Add(new BugReportAction { Title = "Total Physical Memory", Message = FormatMemory(pmi.TotalPhysicalMemory) });
-            _bugReportActions.Add(new BugReportAction { Title = "Available Physical Memory", Message = FormatMemory(pmi.AvailablePhysicalMemory) });
-            _bugReportActions.Add(new BugReportAction { Title = "Total Virtual Memory", Message = FormatMemory(pmi.TotalVirtualMemory) });
-            _bugReportActions.Add(new BugReportAction { Title = "Available Virtual Memory", Message = FormatMemory(pmi.AvailableVirtualMemory) });
+            _bugReportActions.Add(new BugReportAction { Title = "Total Physical Memory", Message = FormatMemory(computerInfo.TotalPhysicalMemory) });
+            _bugReportActions.Add(new BugReportAction { Title = "Available Physical Memory", Message = FormatMemory(computerInfo.AvailablePhysicalMemory) });
+            _bugReportActions.Add(new BugReportAction { Title = "Total Virtual Memory", Message = FormatMemory(computerInfo.TotalVirtualMemory) });
+            _bugReportActions.Add(new BugReportAction { Title = "Available Virtual Memory", Message = FormatMemory(computerInfo.AvailableVirtualMemory) });
         }
 
         private void AddMonitorInfo()
@@ -459,8 +459,8 @@ namespace Zennelia.Webservice.Client
 
             try
             {
-                var scope = new ManagementObjectSearcher(path, @"SELECT * FROM AntivirusProduct");
-                var result = scope.Get();
+                var searcher = new ManagementObjectSearcher(path, @"SELECT * FROM AntivirusProduct");
+                var result = searcher.Get();
 
                 // Ends as a comma-separated list of product names, or null when no product was
                 // found or the query failed. AddAntivirus then omits the entry.

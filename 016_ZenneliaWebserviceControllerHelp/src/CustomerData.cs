@@ -229,18 +229,18 @@ namespace Zennelia.Webservice.Controller.Helper
             // The query scope targets the local machine's SecurityCenter2 namespace by name. That
             // namespace exists only on Windows client editions, so on other systems the query
             // throws and the "Nicht gefunden" default is kept.
-            string scanningQuery = "\\\\" + System.Environment.MachineName + "\\root\\SecurityCenter2";
+            string scopePath = "\\\\" + System.Environment.MachineName + "\\root\\SecurityCenter2";
             string antivirus = "Nicht gefunden";
 
             try
             {
-                ManagementObjectSearcher wmiMO = new ManagementObjectSearcher(scanningQuery, "SELECT * FROM AntivirusProduct");
-                ManagementObjectCollection ManagementObjectCollection_read = wmiMO.Get();
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher(scopePath, "SELECT * FROM AntivirusProduct");
+                ManagementObjectCollection products = searcher.Get();
                 // Cleared only after the query succeeds, so a failure keeps "Nicht gefunden",
                 // while an empty result set returns an empty string.
                 antivirus = string.Empty;
 
-                foreach (ManagementObject mo in ManagementObjectCollection_read)
+                foreach (ManagementObject mo in products)
                 {
                     // Puts ", " between names, so two products read as "A, B".
                     if (antivirus != string.Empty) antivirus += ", ";
@@ -259,9 +259,9 @@ namespace Zennelia.Webservice.Controller.Helper
         {
             try
             {
-                ManagementObjectSearcher vOurDataSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem");
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem");
 
-                foreach (ManagementBaseObject info in vOurDataSearcher.Get())
+                foreach (ManagementBaseObject info in searcher.Get())
                 {
                     if (info == null)
                         continue;
@@ -321,13 +321,13 @@ namespace Zennelia.Webservice.Controller.Helper
 
             try
             {
-                ManagementObjectSearcher vOurDataSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_VideoController");
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_VideoController");
 
                 // Declared outside the loop, so a card lacking DriverVersion or Description
                 // reports the value left over from the previous card.
                 string description = "";
                 string driverVersion = "";
-                foreach (ManagementBaseObject info in vOurDataSearcher.Get())
+                foreach (ManagementBaseObject info in searcher.Get())
                 {
                     if (info == null)
                         continue;

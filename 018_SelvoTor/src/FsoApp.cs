@@ -179,17 +179,17 @@ namespace SelvoTor
             if (RegistrySettings.UpdateNotificationsDisabled() || RegistrySettings.GetInternetCheckStatus() == (int) InternetStatus.Offline)
                 return;
 
-            var assemblyDir = Assembly.GetEntryAssembly()?.Location;
-            if (assemblyDir == null)
+            var assemblyPath = Assembly.GetEntryAssembly()?.Location;
+            if (assemblyPath == null)
                 return;
 
-            var fruDir = Path.GetDirectoryName(assemblyDir);
-            if (string.IsNullOrEmpty(fruDir))
+            var assemblyFolder = Path.GetDirectoryName(assemblyPath);
+            if (string.IsNullOrEmpty(assemblyFolder))
                 return;
 
             // The update checker is looked for in the folder of the entry assembly. Nothing
             // happens if the file is missing there.
-            var zennelia = Path.Combine(fruDir, "Zennelia.UpdateChecker.exe");
+            var zennelia = Path.Combine(assemblyFolder, "Zennelia.UpdateChecker.exe");
             if (File.Exists(zennelia))
                 Process.Start(zennelia);
         }

@@ -211,23 +211,23 @@ namespace JALDERO.DB.IntfMySql
         public DataRow FindTableRowToId(string tableName, string id, string key, string cols)
         {
             string dbName = DbName;
-            DataTable dataSet = new DataTable { Locale = CultureInfo.InvariantCulture };
+            DataTable table = new DataTable { Locale = CultureInfo.InvariantCulture };
             if (string.IsNullOrEmpty(cols))
                 cols = "*";
             string cmds = "SELECT " + cols + " FROM " + dbName + "." + tableName + " WHERE " + key + " = ?id;";
             Trace(cmds);
             try
             {
-                using (MySqlDataAdapter cmdd = new MySqlDataAdapter(cmds, ConnectionString))
+                using (MySqlDataAdapter adapter = new MySqlDataAdapter(cmds, ConnectionString))
                 {
-                    cmdd.SelectCommand.Parameters.AddWithValue("?id", id);
-                    cmdd.Fill(dataSet);
+                    adapter.SelectCommand.Parameters.AddWithValue("?id", id);
+                    adapter.Fill(table);
                     // FillSchema runs after Fill to load key and column metadata onto the already
                     // filled table. The returned row keeps a reference to that table.
-                    cmdd.FillSchema(dataSet, SchemaType.Source);
+                    adapter.FillSchema(table, SchemaType.Source);
                 }
-                if (dataSet.Rows.Count > 0)
-                    return dataSet.Rows[0];
+                if (table.Rows.Count > 0)
+                    return table.Rows[0];
             }
             catch (Exception ex)
             {

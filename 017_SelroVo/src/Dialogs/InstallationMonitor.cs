@@ -590,10 +590,10 @@ namespace SelroVo.Dialogs
                 return false;
             }
 
-            foreach (string fz in filelist)
+            foreach (string fileName in filelist)
             {
                 // Suche Datei in neuem Release, vermutlich reicht das Vorhandensein vom Hauptordner 
-                if (!dirs.Any(f => Path.GetFileName(f) == fz))
+                if (!dirs.Any(f => Path.GetFileName(f) == fileName))
                 {
                     return false;
                 }

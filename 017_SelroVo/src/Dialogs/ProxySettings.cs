@@ -63,8 +63,8 @@ namespace SelroVo.Dialogs
                 // Flag 1 goes with the encrypted password below; the no-login branch writes 0.
                 SetRegValue("Software\\Valsatec + Beldevan GmbH\\Globals\\Settings", "DownloadProxyPWCoded", Microsoft.Win32.RegistryHive.LocalMachine, 1);
 
-                var frniEnCode = new Zennelia.Security.Encrypter();
-                string Encoded = frniEnCode.Encrypt(txProxyPassword.Text);
+                var encrypter = new Zennelia.Security.Encrypter();
+                string Encoded = encrypter.Encrypt(txProxyPassword.Text);
 
                 SetRegValue("Software\\Valsatec + Beldevan GmbH\\Globals\\Settings", "DownloadProxyPassword", Microsoft.Win32.RegistryHive.LocalMachine, Encoded);
             }

@@ -175,11 +175,11 @@ namespace SelroVo.Installation
                         Resources.NoPatchesAvailable);
                 }
 
-                var pmFile = Path.Combine(releaseFolder, PatchListInstallationName);
+                var patchListFile = Path.Combine(releaseFolder, PatchListInstallationName);
                 Logging.Default.Info("GetAvailablePatchFiles");
                 var availablePatches = GetAvailablePatchFiles(patches);
                 Logging.Default.Info("CheckInstalledPatches");
-                var missingPatchFiles = CheckInstalledPatches(releaseName, availablePatches, pmFile);
+                var missingPatchFiles = CheckInstalledPatches(releaseName, availablePatches, patchListFile);
 
                 if (missingPatchFiles == null)
                 {
@@ -228,7 +228,7 @@ namespace SelroVo.Installation
 
                 var availableFilesString = availablePatches.Select(
                     pf => Path.Combine(patchFolder, pf.PatchFolder, pf.Patchfile)).ToList();
-                File.WriteAllLines(pmFile, availableFilesString);
+                File.WriteAllLines(patchListFile, availableFilesString);
 
                 var currentLvl = GetInstalledPatchLevel(patches);
                 Release.SetQualifiedReleaseName(releaseName, releaseFolder, currentLvl);
@@ -336,9 +336,9 @@ namespace SelroVo.Installation
                     return;
                 }
 
-                var pmFile = Path.Combine(releaseFolder, PatchListInstallationName);
+                var patchListFile = Path.Combine(releaseFolder, PatchListInstallationName);
                 var availablePatches = GetAvailablePatchFiles(patches);
-                var missingPatchFiles = CheckInstalledPatches(releaseName, availablePatches, pmFile);
+                var missingPatchFiles = CheckInstalledPatches(releaseName, availablePatches, patchListFile);
 
                 if (missingPatchFiles == null)
                 {

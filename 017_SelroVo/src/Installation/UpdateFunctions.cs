@@ -480,7 +480,7 @@ namespace SelroVo.Installation
             var installationFolder =
                 Path.Combine(GetInstallationFolder(nextRelease));
 
-            var nmf = new InstallationMonitor
+            var monitor = new InstallationMonitor
             {
                 ReleaseName = nextRelease,
                 ReleaseFolder = installationFolder,
@@ -493,11 +493,11 @@ namespace SelroVo.Installation
 
             if (wait)
             {
-                nmf.ShowDialog();
+                monitor.ShowDialog();
             }
             else
             {
-                nmf.Show();
+                monitor.Show();
             }
         }
 

@@ -436,11 +436,11 @@ namespace SelroVo.TabViews
             row.Cells.Add(comboBoxCell1);
             textCell.ReadOnly = true;
 
-            int rowCounter = DGVData.Rows.Add(row);
+            int rowIndex = DGVData.Rows.Add(row);
 
             // The value is set only after the row is in the grid, so the combo binds against its
             // own items.
-            DGVData.Rows[rowCounter].Cells[ColSetting].Value = currentVal;
+            DGVData.Rows[rowIndex].Cells[ColSetting].Value = currentVal;
         }
 
         /// <summary>
@@ -499,9 +499,9 @@ namespace SelroVo.TabViews
                 row.DefaultCellStyle = new DataGridViewCellStyle(row.DefaultCellStyle) { BackColor = Color.LightGray };
             }
 
-            int rowCounter = DGVData.Rows.Add(row);
+            int rowIndex = DGVData.Rows.Add(row);
 
-            DGVData.Rows[rowCounter].Cells[ColSetting].Value = currentVal;
+            DGVData.Rows[rowIndex].Cells[ColSetting].Value = currentVal;
             // Returned so a dependent row can use it as its own default, as the 106 hardware row
             // does.
             return currentVal;
@@ -512,15 +512,15 @@ namespace SelroVo.TabViews
         /// </summary>
         private void AddSeparator()
         {
-            int rowCounter = DGVData.Rows.Add();
+            int rowIndex = DGVData.Rows.Add();
             // The combo cell is swapped for a text cell, so a separator offers no dropdown.
-            DGVData.Rows[rowCounter].Cells[1].Value = null;
-            DGVData.Rows[rowCounter].Cells[1] = new DataGridViewTextBoxCell();
-            DGVData.Rows[rowCounter].DefaultCellStyle.BackColor = Color.LightBlue;
+            DGVData.Rows[rowIndex].Cells[1].Value = null;
+            DGVData.Rows[rowIndex].Cells[1] = new DataGridViewTextBoxCell();
+            DGVData.Rows[rowIndex].DefaultCellStyle.BackColor = Color.LightBlue;
             // The division is integer division, so a 17-pixel scrollbar gives a 4-pixel separator.
-            DGVData.Rows[rowCounter].Height = Convert.ToInt32(SystemInformation.HorizontalScrollBarHeight / 4);
-            DGVData.Rows[rowCounter].ReadOnly = true;
-            DGVData.Rows[rowCounter].Cells[1].ReadOnly = true;
+            DGVData.Rows[rowIndex].Height = SystemInformation.HorizontalScrollBarHeight / 4;
+            DGVData.Rows[rowIndex].ReadOnly = true;
+            DGVData.Rows[rowIndex].Cells[1].ReadOnly = true;
         }
         /// <summary>
         /// Wird bei anklicken der Zelle ausgeführt
