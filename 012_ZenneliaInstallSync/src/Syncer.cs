@@ -490,7 +490,7 @@ namespace Zennelia.InstallSync
                     break;
                 case SyncProgress.DownloadProgress:
                     KeyValuePair<double, double> valueProgress = (KeyValuePair<double, double>)args[0];
-                    double progress = Math.Round((double)valueProgress.Value / valueProgress.Key * 100, 2);
+                    double progress = Math.Round(valueProgress.Value / valueProgress.Key * 100, 2);
                     ProgressChanged((int)progress, "");
                     break; 
                 case SyncProgress.DownloadProgressMultiple:

@@ -36,7 +36,6 @@ namespace JALDERO.DB.IntfMySql
         {
             get
             {
-                var t = DbName;
                 var connBuilder = new MySqlConnectionStringBuilder
                 {
                     CharacterSet = "utf8",
@@ -336,7 +335,6 @@ namespace JALDERO.DB.IntfMySql
             var j = 0;
             foreach (var tc in table.Columns)
             {
-                var o = row.ItemArray[i];
                 if (j > 0) cmdStr += ",";
                 cmdStr += ("?par" + j.ToString(CultureInfo.InvariantCulture));
                 j++;
@@ -356,7 +354,6 @@ namespace JALDERO.DB.IntfMySql
                         j = 0;
                         foreach (var tc in table.Columns)
                         {
-                            var o = row.ItemArray[i];
                             var parName = "?par" + j.ToString(CultureInfo.InvariantCulture);
                             cmd.Parameters.AddWithValue(parName, row[i]);
                             j++;
@@ -486,7 +483,6 @@ namespace JALDERO.DB.IntfMySql
 
         public override void CheckExist()
         {
-            var base1 = DbName;
             var cnnStr = ConnectionStringWithoutDb;
             using (var conn = new MySqlConnection(cnnStr))
             {
@@ -608,9 +604,7 @@ namespace JALDERO.DB.IntfMySql
         {
             var cmdStr = "SELECT * FROM information_schema.COLUMNS WHERE TABLE_NAME ='" + tableName +
                          "' AND COLUMN_NAME = '" + columnName + "' AND TABLE_SCHEMA = '" + DbName + "'";
-            var res = GetTableRow(cmdStr);
-            var b = res != null;
-            return (b);
+            return GetTableRow(cmdStr) != null;
         }
 #endregion
 

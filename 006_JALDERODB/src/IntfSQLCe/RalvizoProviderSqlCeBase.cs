@@ -99,7 +99,7 @@ namespace JALDERO.DB.IntfSQLCe {
             var data = new DataSet();
             var sqlStr = "SELECT * FROM " + name + ";";
             Trace(sqlStr);
-            using (var conn = (IDbConnection)NewConnection()) {
+            using (var conn = NewConnection()) {
                 try {
                     Open(conn);
                     using (var da = new SqlCeDataAdapter(sqlStr, conn as SqlCeConnection)) {
@@ -145,7 +145,7 @@ namespace JALDERO.DB.IntfSQLCe {
         }
 
         public DataRow FindTableRowToId(string tableName, string id, string key, string cols) {
-            using (var conn = (IDbConnection)NewConnection()) {
+            using (var conn = NewConnection()) {
                 try {
                     Open(conn);
                     if (string.IsNullOrEmpty(cols))
@@ -172,7 +172,7 @@ namespace JALDERO.DB.IntfSQLCe {
         }
 
         public DataRow FindTableRowToId(string tableName, int id, string key) {
-            using (var conn = (IDbConnection)NewConnection()) {
+            using (var conn = NewConnection()) {
                 try {
                     Open(conn);
                     var data = new DataSet();
@@ -369,7 +369,7 @@ namespace JALDERO.DB.IntfSQLCe {
                 i++;
             }
             s += ");";
-            using (var conn = (IDbConnection)NewConnection()) {
+            using (var conn = NewConnection()) {
                 try {
                     Trace(s);
                     Open(conn);
@@ -398,7 +398,7 @@ namespace JALDERO.DB.IntfSQLCe {
         public override DataTable GetTableListSelect(string sel) {
             DataTable result = null;
             var data = new DataSet();
-            using (var conn = (IDbConnection)NewConnection()) {
+            using (var conn = NewConnection()) {
                 try {
                     Open(conn);
                     using (var da = NewAdapter(sel, conn)) {

@@ -1518,7 +1518,7 @@ namespace SelroVo.Dialogs
         {
             // WM_COPYDATA is handled here and never passed to base.WndProc; all other messages
             // are.
-            if (message.Msg == (int)NativeMethods.WM_COPYDATA)
+            if (message.Msg == NativeMethods.WM_COPYDATA)
             {
                 try
                 {
