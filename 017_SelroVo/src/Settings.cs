@@ -285,10 +285,10 @@ namespace SelroVo
 				// A non-numeric language value makes Convert.ToInt32 throw, and nothing here
 				// catches it.
 				int num = Convert.ToInt32(regValueCU);
-				if (num != 1031 && num != 1033 && num != 1036 && num != 1040 && num != 1045)
+				if (num != Constants.LcidGerman && num != Constants.LcidEnglish && num != Constants.LcidFrench && num != Constants.LcidItalian && num != Constants.LcidPolish)
 				{
-					Functions.SetRegValue("Software\\Valsatec + Beldevan GmbH\\Globals\\Settings", Constants.RegItemLanguageAdmin, RegistryHive.CurrentUser, 1031, true);
-					Functions.SetRegValue("Software\\Valsatec + Beldevan GmbH\\Globals\\Settings", Constants.RegItemLanguageUI, RegistryHive.CurrentUser, 1031, true);
+					Functions.SetRegValue("Software\\Valsatec + Beldevan GmbH\\Globals\\Settings", Constants.RegItemLanguageAdmin, RegistryHive.CurrentUser, Constants.LcidGerman, true);
+					Functions.SetRegValue("Software\\Valsatec + Beldevan GmbH\\Globals\\Settings", Constants.RegItemLanguageUI, RegistryHive.CurrentUser, Constants.LcidGerman, true);
 				}
 			}
 			// When a user path is already set, only the licence text is rewritten. Defaults are

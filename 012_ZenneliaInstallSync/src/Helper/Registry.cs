@@ -57,7 +57,7 @@ namespace Zennelia.InstallSync.Helper
     }
 
     /// <summary>
-    /// #1413 proxy data pw might be coded by new install artifact
+    /// proxy data pw might be coded by new install artifact
     /// </summary>
     private static bool IsDownloadProxyPwCoded()
     {
@@ -90,7 +90,7 @@ namespace Zennelia.InstallSync.Helper
 
       if (regProKey != null)
       {
-        // #1348 Gehe beim PW direkt sicher mit um...
+        // Gehe beim PW direkt sicher mit um...
         if (key == DownloadProxyPassword && IsDownloadProxyPwCoded())
         {
           Encrypter encrypter = new();

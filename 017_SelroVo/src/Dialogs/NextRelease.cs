@@ -442,9 +442,9 @@ namespace SelroVo.Dialogs
 
             foreach (ComboBoxItem item in cbInstallFrom.Items)
             {
-                // 2 is the Index that SetInstallationFrom gives the local-folder entry. If that
+                // LocalReleaseFolder is the Index that SetInstallationFrom gives the local-folder entry. If that
                 // entry is absent, the rebuild's selection stays.
-                if (item.Index == 2)
+                if (item.Index == LocalReleaseFolder)
                 {
                     cbInstallFrom.SelectedItem = item;
                     break;

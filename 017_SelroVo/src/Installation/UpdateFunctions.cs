@@ -512,7 +512,7 @@ namespace SelroVo.Installation
             if (updateNotifier != IntPtr.Zero)
             {
                 var cds = new COPYDATASTRUCT();
-                cds.dwData = new IntPtr(1339);
+                cds.dwData = new IntPtr(Constants.UpdateCheckerCloseMessageId);
                 cds.cbData = 0;
                 cds.lpData = IntPtr.Zero;
                 var ptrCds = System.Runtime.InteropServices.Marshal.AllocCoTaskMem(
