@@ -310,8 +310,6 @@ namespace SelroVo.Dialogs
             if (DGVData.CurrentRow == null)
                 return;
 
-            var path = GetFullPath(DGVData.CurrentRow, true);
-
             if (MessageBox.Show(this, Resources.frmEditDatabase_DeleteFromDatabase1 + Environment.NewLine + Resources.frmEditDatabase_DeleteFromDatabase2, Resources.Acknowledge, MessageBoxButtons.YesNo) == DialogResult.No)
                 return;
 
@@ -326,7 +324,7 @@ namespace SelroVo.Dialogs
             foreach (var selectedRow in selectedRows)
             {
                 var projectGuid = selectedRow.Cells[ColGuidFromDb].Value.ToString();
-                path = GetFullPath(selectedRow, true);
+                var path = GetFullPath(selectedRow, true);
 
                 // Each entry is removed from the database before the disk prompts, so declining
                 // any of them still leaves the entry deleted. The folder on disk is only removed
