@@ -33,6 +33,15 @@ namespace Zennelia.Tests.Database
                     db.Control.UpdateRow(row);
                     Assert.Equal(8, db.Control.GetDBVersion());
                     Assert.Equal(1, db.Control.NumberOfRows());
+                    if (prov is JALDERO.DB.IntfSQLCe.RalvizoProviderSqlCe compact)
+                    {
+                        // the provider's factory makes connections to the same database file
+                        using (var conn = compact.NewFactory().CreateConnection())
+                        {
+                            conn.ConnectionString = compact.ConnectionString;
+                            conn.Open();
+                        }
+                    }
                     Assert.Equal("DB", db.Control.GetList().Rows[0]["Name"]);
                     Assert.Equal("DB", prov.GetTableListSelect("Name FROM Control", "Version = 8", "ORDER BY Name", 1).Rows[0]["Name"]);
                     db.Control.RemoveRow(row);
@@ -108,10 +117,14 @@ namespace Zennelia.Tests.Database
                 Assert.True(prov.CheckUsable());
                 Assert.True(prov.CheckConnection());
                 Assert.Contains(version, prov.ServerVersion);
+                // a statement the server refuses is reported
+                Assert.Throws<FLInterfaceException>(() => prov.ExecuteCommand("CREATE TABLE ZT_REFUSED (A NOSUCHTYPE)"));
                 var wrong = RalvizoProviderFactory.Create(name, server, provName, DbLists.User, "wrong", false, port);
                 // MariaDB's answers false, Firebird's throws.
                 var e = Record.Exception(() => Assert.False(wrong.CheckConnection()));
                 Assert.True(e == null || e is FLInterfaceException);
+                // the message names the connection without its password
+                Assert.DoesNotContain("wrong", Record.Exception(() => wrong.CheckUsable())?.Message ?? "");
             }
             finally
             {

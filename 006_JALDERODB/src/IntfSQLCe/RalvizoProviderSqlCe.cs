@@ -1,6 +1,6 @@
 namespace JALDERO.DB.IntfSQLCe {
     using System;
-    using System.Data.SqlClient;
+    using System.Data.SqlServerCe;
     using System.Data.Common;
     using JALDERO.DB;
     using JALDERO.DB.Interface;
@@ -13,7 +13,7 @@ namespace JALDERO.DB.IntfSQLCe {
         }
 
         public DbProviderFactory NewFactory() {
-            return (SqlClientFactory.Instance);
+            return (SqlCeProviderFactory.Instance);
         }
 
         event Progress IRalvizoProvider.ProgressStep {

@@ -688,7 +688,7 @@ namespace JALDERO.DB.IntfFirebird4
 				Trace(ex.Message);
                 throw new FLInterfaceException(
                     "Unable to access Database ! " + Environment.NewLine +
-                    "Connection :<" + ConnectionString + ">" + Environment.NewLine +
+                    "Connection :<" + new FbConnectionStringBuilder(ConnectionString) { Password = "*****" } + ">" + Environment.NewLine +
                     "Error :<" + ex.Message + ">"
                     , ex);
             }
@@ -727,6 +727,7 @@ namespace JALDERO.DB.IntfFirebird4
 			{
 				TraceException(ex, "ExecuteCommand");
 				Trace("Exception <" + ex.Message + ">");
+				throw;
 			}
 			Trace("ExecuteCommand end<" + cmd + ">");
 		}
@@ -750,7 +751,7 @@ namespace JALDERO.DB.IntfFirebird4
                         catch (FbException ex)
                         {
                             Console.WriteLine(ex);
-                            return false;
+                            throw;
                         }    
                     }
 				}
@@ -758,7 +759,7 @@ namespace JALDERO.DB.IntfFirebird4
 				{
 					TraceException(ex, "ExecuteCommand");
 					Trace("Exception <" + ex.Message + ">");
-					return false;
+					throw new FLInterfaceException(ex.Message, cmdStr, ex);
 				}
 			}
 			Trace("End ExecuteCommand");

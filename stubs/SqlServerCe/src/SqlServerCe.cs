@@ -61,6 +61,14 @@ namespace System.Data.SqlServerCe
         }
     }
 
+    public sealed class SqlCeProviderFactory : DbProviderFactory
+    {
+        public static readonly SqlCeProviderFactory Instance = new SqlCeProviderFactory();
+
+        public override DbConnection CreateConnection() => new SqlCeConnection(null);
+        public override DbCommand CreateCommand() => new SqlCeCommand();
+    }
+
     public class SqlCeParameter : DbParameter
     {
         public SqlCeParameter()
