@@ -34,10 +34,6 @@ namespace SelroVo.Dialogs
 
             sProxy += ":" + txProxyPort.Text;
 
-            // The address is stored before the login fields are checked, so a failed login check
-            // keeps the new address and leaves the dialog open.
-            SetRegValue("Software\\Valsatec + Beldevan GmbH\\Globals\\Settings", "DownloadProxy", Microsoft.Win32.RegistryHive.LocalMachine, sProxy);
-
             // Bei aktiviertem Login am Proxy-Server die Werte in der Registry setzen...
             if (chkLoginProxy.Checked)
             {
@@ -76,6 +72,9 @@ namespace SelroVo.Dialogs
                 SetRegValue("Software\\Valsatec + Beldevan GmbH\\Globals\\Settings", "DownloadProxyUsername", Microsoft.Win32.RegistryHive.LocalMachine, string.Empty);
                 SetRegValue("Software\\Valsatec + Beldevan GmbH\\Globals\\Settings", "DownloadProxyPassword", Microsoft.Win32.RegistryHive.LocalMachine, string.Empty);
             }
+
+            // The address is stored only once the login fields passed their checks.
+            SetRegValue("Software\\Valsatec + Beldevan GmbH\\Globals\\Settings", "DownloadProxy", Microsoft.Win32.RegistryHive.LocalMachine, sProxy);
 
             Close();
         }
