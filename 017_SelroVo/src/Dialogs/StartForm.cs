@@ -908,8 +908,8 @@ namespace SelroVo.Dialogs
                 }
 
                 List<string> whitelist = new List<string> { "alpha", "prerelease", "finalrelease" };
-                // Labels match the whitelist only exactly, ignoring case.
-                var installedLabels = InstallationsView.GetInstalledReleaseList(false).Where(c => whitelist.Contains(c.ToLower())).ToList();
+                // A release counts when its folder name holds a whitelisted word, ignoring case.
+                var installedLabels = InstallationsView.GetInstalledReleaseList(false).Where(c => whitelist.Any(w => Path.GetFileName(Path.GetDirectoryName(c)).ToLower().Contains(w))).ToList();
                 installedLabels.Sort();
                 if (installedLabels.Count > 4)
                 {
