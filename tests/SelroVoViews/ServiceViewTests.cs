@@ -61,6 +61,7 @@ namespace Zennelia.Tests.SelroVoViews
             string report = new WebClient().DownloadString("http://127.0.0.1:8089/zennelia/last/fsoreport");
             Assert.Contains("<FileName>GraphicsInfo.xml</FileName>", report);
             Assert.Contains("<FileName>EventLog.log</FileName>", report);
+            Assert.Contains("<FileName>SystemInfo.txt</FileName>", report);
         }
 
         // Demo projects are unpacked into the chosen folder once; a second download finds them.

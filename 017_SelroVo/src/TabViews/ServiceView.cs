@@ -552,15 +552,15 @@ namespace SelroVo.TabViews
 
                     if (!string.IsNullOrEmpty(addInfo.OperatingSystem))
                     {
-                        reportText.Append(addInfo.OperatingSystem + " " + (addInfo.Is64Bit ? "64" : "32") + "Bit");
+                        reportText.AppendLine(addInfo.OperatingSystem + " " + (addInfo.Is64Bit ? "64" : "32") + "Bit");
                     }
                     string server = Zennelia.Webservice.Controller.Helper.CustomerData.GetProvider();
                     server = server + "/" + Zennelia.Webservice.Controller.Helper.CustomerData.GetServerName();
-                    reportText.Append(server);
-                    reportText.Append("Softwaremodus: " + (Zennelia.Common.Registry.GetSettings("UseOpenGlHwA", 1) == 1 ? "Nein" : "Ja"));
+                    reportText.AppendLine(server);
+                    reportText.AppendLine("Softwaremodus: " + (Zennelia.Common.Registry.GetSettings("UseOpenGlHwA", 1) == 1 ? "Nein" : "Ja"));
                     if (!string.IsNullOrEmpty(addInfo.VideoCard))
                     {
-                        reportText.Append("Grafikkarte: " + addInfo.VideoCard);
+                        reportText.AppendLine("Grafikkarte: " + addInfo.VideoCard);
                     }
 
                     // Antivirensoftware auslesen
@@ -583,7 +583,7 @@ namespace SelroVo.TabViews
                         }
                         if (!string.IsNullOrEmpty(antivirenProgramme))
                         {
-                            reportText.Append("Antivirus: " + antivirenProgramme);
+                            reportText.AppendLine("Antivirus: " + antivirenProgramme);
                         }
                     }
                     catch (Exception)
@@ -596,20 +596,20 @@ namespace SelroVo.TabViews
                         string standardPrinter = new System.Drawing.Printing.PrinterSettings().PrinterName;
                         if (!string.IsNullOrEmpty(standardPrinter))
                         {
-                            reportText.Append("Standard Drucker: " + standardPrinter);
+                            reportText.AppendLine("Standard Drucker: " + standardPrinter);
                         }
                     }
                     catch (Exception)
                     {
                         // auslesen nicht möglich
                     }
-                    reportText.Append("ZENNELIA Basis-Pfad: " + (!string.IsNullOrEmpty(Zennelia.Environment.BasePath) ? Zennelia.Environment.BasePath : "nicht gesetzt"));
+                    reportText.AppendLine("ZENNELIA Basis-Pfad: " + (!string.IsNullOrEmpty(Zennelia.Environment.BasePath) ? Zennelia.Environment.BasePath : "nicht gesetzt"));
 
-                    reportText.Append("ZENNELIA User-Pfad: " + (!string.IsNullOrEmpty(Zennelia.Environment.UserPathCU) ? Zennelia.Environment.UserPathCU : "nicht gesetzt"));
+                    reportText.AppendLine("ZENNELIA User-Pfad: " + (!string.IsNullOrEmpty(Zennelia.Environment.UserPathCU) ? Zennelia.Environment.UserPathCU : "nicht gesetzt"));
 
-                    reportText.Append("ZENNELIA TMP-Pfad: " + (!string.IsNullOrEmpty(Zennelia.Environment.TmpPath) ? Zennelia.Environment.TmpPath : "nicht gesetzt"));
+                    reportText.AppendLine("ZENNELIA TMP-Pfad: " + (!string.IsNullOrEmpty(Zennelia.Environment.TmpPath) ? Zennelia.Environment.TmpPath : "nicht gesetzt"));
 
-                    reportText.Append("CurrentUICulture: " + System.Threading.Thread.CurrentThread.CurrentUICulture.DisplayName);
+                    reportText.AppendLine("CurrentUICulture: " + System.Threading.Thread.CurrentThread.CurrentUICulture.DisplayName);
 
                     if (!string.IsNullOrEmpty(Zennelia.Environment.TmpPath) && Directory.Exists(Zennelia.Environment.TmpPath))
                     {
@@ -634,6 +634,12 @@ namespace SelroVo.TabViews
                             attachments.Add(d);
                         }
                     }
+
+                    // Systeminformationen als Anhang
+                    Zennelia.Webservice.Controller.AttachmentData info = new();
+                    info.FileName = "SystemInfo.txt";
+                    info.FileData = System.Text.Encoding.UTF8.GetBytes(reportText.ToString());
+                    attachments.Add(info);
 
                     // Report senden
                     var reportClient = (Zennelia.Webservice.Controller.Clients.TicketReport)Zennelia.Webservice.Controller.Client2Service.GetClient(Zennelia.Webservice.Controller.ClientServiceType.TicketReport);
