@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using Zennelia.Licensing.Dialogs;
@@ -23,16 +24,30 @@ namespace Zennelia.Tests.Licensing
         public void LocalLicencesOverviewShowsTheServersEmptyLists()
         {
             DemoLicence();
-            using (var overview = new LocalLicencesOverview())
+            // The dialog calls the server from its constructor. Under Mono a WCF call made while
+            // WinForms' synchronization context is current (a new control installs it) may stall
+            // until its timeout, so the dialog is made without one.
+            SynchronizationContext context = SynchronizationContext.Current;
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            SynchronizationContext.SetSynchronizationContext(null);
+            try
             {
-                Assert.Equal("All", Find<ComboBox>(overview, "cboProgram").SelectedItem);
-                Assert.Equal("All", Find<ComboBox>(overview, "cboUserName").SelectedItem);
-                Assert.Equal(0, Find<DataGridView>(overview, "dataGridViewActive").Rows.Count);
-                Assert.Equal("Demo, 13185", Find<Label>(overview, "lblInfo").Text);
-                using (var info = new LicenceInfo())
+                using (var overview = new LocalLicencesOverview())
                 {
-                    Assert.Contains(info.Controls.OfType<Label>(), c => c.Text == "Demo, 13185");
+                    Assert.Equal("All", Find<ComboBox>(overview, "cboProgram").SelectedItem);
+                    Assert.Equal("All", Find<ComboBox>(overview, "cboUserName").SelectedItem);
+                    Assert.Equal(0, Find<DataGridView>(overview, "dataGridViewActive").Rows.Count);
+                    Assert.Equal("Demo, 13185", Find<Label>(overview, "lblInfo").Text);
+                    using (var info = new LicenceInfo())
+                    {
+                        Assert.Contains(info.Controls.OfType<Label>(), c => c.Text == "Demo, 13185");
+                    }
                 }
+            }
+            finally
+            {
+                WindowsFormsSynchronizationContext.AutoInstall = true;
+                SynchronizationContext.SetSynchronizationContext(context);
             }
         }
 
